@@ -1,0 +1,12 @@
+using System;
+
+namespace IRToolPro.WardenCanvasDef {
+    /// <summary>
+    /// Bit flags recording which canvas layers are initialized; both can be set together.
+    /// </summary>
+    [Flags]
+    enum WardenCanvasFlags {
+        irInited=0x01,
+        visInited=0x02
+    }
+}

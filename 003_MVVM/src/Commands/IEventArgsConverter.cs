@@ -1,0 +1,7 @@
+namespace MVVM.Commands
+{
+    public interface IEventArgsConverter
+    {
+        object Convert(object value, object parameter);
+    }
+}

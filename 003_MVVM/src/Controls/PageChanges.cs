@@ -1,0 +1,15 @@
+namespace MVVM.Controls
+{
+    internal enum PageChanges
+    {
+        First
+        ,
+        Previous
+        ,
+        Current
+        ,
+        Next
+        ,
+        Last
+    }
+}

@@ -1,0 +1,8 @@
+namespace MVVM
+{
+    public enum ELanguage
+    {
+        Chinese,
+        English
+    }
+}

@@ -1,0 +1,11 @@
+namespace MVVM
+{
+    public enum eCRUD
+    {
+        None,
+        Create,
+        Retrive,
+        Update,
+        Delete
+    }
+}

@@ -1,0 +1,4 @@
+namespace WpfSDK.TempCanvasDef
+{
+    public delegate void Callback_SelectedItemChanged(object item);
+}

@@ -1,0 +1,23 @@
+namespace WpfSDK.TempCanvasDef
+{
+    public enum ToolType
+    {
+        None = 0,
+
+        Mouse,	//平移图像
+        Select,	//标记框选
+
+        Point,
+        Line,
+        Rectangle,
+        Ellipse,
+        Polyline,
+        Polygon,//注意：需要另外触发"右键双击"事件
+        Shield,
+
+        /// <summary>
+        /// Max counts the tools and must stay last, so arrays sized by it cover every tool.
+        /// </summary>
+        Max				//总数 -- 必须放在后面
+    }
+}

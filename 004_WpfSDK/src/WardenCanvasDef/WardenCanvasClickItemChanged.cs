@@ -1,0 +1,4 @@
+namespace WpfSDK.WardenCanvasDef
+{
+    public delegate void Callback_SelectedItemChanged(object item);
+}
