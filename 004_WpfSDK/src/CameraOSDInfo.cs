@@ -198,10 +198,11 @@ namespace WpfSDK
             var str = QuarerenUtil.bs2str_utf8(bin.loc_name);
             this.loc_name = str;
 
-            // Color is compared on the packed integers, and only the cached Color is rebuilt, with
-            // a manual change event.
+            // Color is compared on the packed integers; the packed value and the cached Color are
+            // both updated, with a manual change event.
             if (this._bin.color != bin.color)
             {
+                this._bin.color = bin.color;
                 _color = QuarerenUtil.int2color(bin.color);
                 OnPropertyChanged("color");
             }

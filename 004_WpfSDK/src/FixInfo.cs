@@ -99,9 +99,6 @@ namespace WpfSDK
                 {
                     this._bin.AtmosphericTemperature = value;
                     OnPropertyChanged("AtmosphericTemperature");
-                    // VirtualAtmTrans is raised as well, so bindings to it re-read after any
-                    // atmosphere input changes.
-                    OnPropertyChanged("VirtualAtmTrans");
                 }
             }
         }
@@ -115,7 +112,6 @@ namespace WpfSDK
                 {
                     this._bin.RelativeHumidity = value;
                     OnPropertyChanged("RelativeHumidity");
-                    OnPropertyChanged("VirtualAtmTrans");
                 }
             }
         }
@@ -129,7 +125,6 @@ namespace WpfSDK
                 {
                     this._bin.Visibility = value;
                     OnPropertyChanged("Visibility");
-                    OnPropertyChanged("VirtualAtmTrans");
                 }
             }
         }
@@ -143,7 +138,6 @@ namespace WpfSDK
                 {
                     this._bin.RainfallIntensity = value;
                     OnPropertyChanged("RainfallIntensity");
-                    OnPropertyChanged("VirtualAtmTrans");
                 }
             }
         }
@@ -157,7 +151,6 @@ namespace WpfSDK
                 {
                     this._bin.SnowfallIntensity = value;
                     OnPropertyChanged("SnowfallIntensity");
-                    OnPropertyChanged("VirtualAtmTrans");
                 }
             }
         }
@@ -171,7 +164,6 @@ namespace WpfSDK
                 {
                     this._bin.TargetDistance = value;
                     OnPropertyChanged("TargetDistance");
-                    OnPropertyChanged("VirtualAtmTrans");
                 }
             }
         }
@@ -249,7 +241,7 @@ namespace WpfSDK
 
         /// <summary>
         /// Replaces the whole struct without range checks and notifies every property
-        /// unconditionally. VirtualAtmTrans is not raised here.
+        /// unconditionally.
         /// </summary>
         public void Bin2Cls(ref SDKDef.FixInfo to)
         {

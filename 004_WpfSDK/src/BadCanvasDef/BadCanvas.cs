@@ -68,6 +68,7 @@ namespace WpfSDK.BadCanvasDef
             //不清楚使用width和height是否比直接使用actualwidth和actuelheight更好
             Width = ConstCanvas_Width;
             Height = ConstCanvas_Height;
+            Focusable = true;
 
             MouseMove += new MouseEventHandler(this.BadCanvas_MouseMove);
             MouseRightButtonDown += new MouseButtonEventHandler(this.BadCanvas_MouseRightButtonDown);

@@ -174,8 +174,13 @@ namespace WpfSDK.BasicViews
                 path = String.Format("{0}\\{1}.log", AppStatic.DataManual, _basicInfo.CameraId);
             else if (xxxcamerafile.bad == ft)
                 path = String.Format("{0}\\{1}.bad", AppStatic.DataManual, _basicInfo.CameraId);
+            else if (xxxcamerafile.cust == ft)
+                path = String.Format("{0}\\{1}.cust", AppStatic.DataManual, _basicInfo.CameraId);
+            else if (xxxcamerafile.cust2 == ft)
+                path = String.Format("{0}\\{1}.cust2", AppStatic.DataManual, _basicInfo.CameraId);
             if (path != "")
             {
+                System.IO.Directory.CreateDirectory(AppStatic.DataManual);
                 ret = Quareren_DownloadFile(_userHandle, path, (int)ft);
                 var msg = String.Format("{0}, {1}, {2}", valArray[0], ret == 0 ? valArray[1] : valArray[2], path);
                 txtEcho.Text = msg;

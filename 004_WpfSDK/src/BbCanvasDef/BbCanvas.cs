@@ -159,7 +159,7 @@ namespace WpfSDK.BbCanvasDef
 			dc.Close();
 			// A crosshair on the border or outside the frame, including the initial 0,0, is moved
 			// to the frame centre.
-			if (_crossTX <= 0 || _crossTX >= _dataXMax || _crossTY <= 0 || _crossTY >= _dataXMax)
+			if (_crossTX <= 0 || _crossTX >= _dataXMax || _crossTY <= 0 || _crossTY >= _dataYMax)
 			{
 				ChangeCross(_dataWidth / 2, _dataHeight / 2);
 				return;

@@ -1,6 +1,5 @@
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using MVVM;
-using MVVM.UtilDef;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -18,6 +18,11 @@ namespace WpfSDK.SDKDef
         /// </summary>
         public const int WM_PAINT = 0xf;
 
+        /// <summary>
+        /// fseek origin: end of file
+        /// </summary>
+        public const int SEEK_END = 2;
+
 
         /// <summary>
         /// Standard ShowWindow command values passed as nCmdShow; the numbers must match the Win32

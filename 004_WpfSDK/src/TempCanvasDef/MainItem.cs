@@ -16,7 +16,7 @@ using System.Windows;
 using System.Windows.Media;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using static WpfSDK.SDKDef;
+using WpfSDK.SDKDef;
 
 namespace WpfSDK.TempCanvasDef
 {
@@ -36,8 +36,8 @@ namespace WpfSDK.TempCanvasDef
         /// Measurement settings passed by ref to QuarerenAlg.mtGetResult; _mr receives its results
         /// and is read only after a GMO update.
         /// </summary>
-        internal xxxmeasure _mo = null;
-        internal xxxresult _mr = null;
+        internal xxxmeasure _mo;
+        internal xxxresult _mr;
         private DrawingVisual _dvMeasure = null;
 
         /// <summary>

@@ -18,7 +18,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using static WpfSDK.SDKDef;
+using WpfSDK.SDKDef;
 
 
 namespace WpfSDK.TempCanvasDef
@@ -221,8 +221,8 @@ namespace WpfSDK.TempCanvasDef
         /// _mo holds the settings shown in the grid; _mr holds the results used in the label and
         /// markers.
         /// </summary>
-        internal xxxmeasure _mo = null;
-        internal xxxresult _mr = null;
+        internal xxxmeasure _mo;
+        internal xxxresult _mr;
 
         private FormattedText _infoFt = null;
         /// <summary>
@@ -492,7 +492,7 @@ namespace WpfSDK.TempCanvasDef
             var str = string.Format("M{0}", _mo.id);
 
 
-            if (_mo.measuretype == xxxmeasuretype.spot)
+            if (_mo.measuretype == xxxmeasuretype.point)
             {
                 str += string.Format(": {0:F1}", _mr.avg);
             }
@@ -573,7 +573,7 @@ namespace WpfSDK.TempCanvasDef
 
 
             // Spots get no markers, whatever their track flags say.
-            if (_mo.measuretype != xxxmeasuretype.spot)
+            if (_mo.measuretype != xxxmeasuretype.point)
             {
                 if (_mo.measureflags.HasFlag(xxxmeasureflags.track_max))
                 {

@@ -38,10 +38,10 @@ namespace WpfSDK.TempCanvasDef
 
             set
             {
-                // Values outside 0..Count-1 are ignored silently, so _tools is never indexed out
+                // Values outside 0..Max-1 are ignored silently, so _tools is never indexed out
                 // of range and the cursor keeps the last valid tool.
                 int toolIndex = (int)value;
-                if ((toolIndex >= 0) && (toolIndex < (int)ToolType.Count))
+                if ((toolIndex >= 0) && (toolIndex < (int)ToolType.Max))
                 {
                     SetValue(TempCanvas.ToolProperty, value);
                     _tools[toolIndex].SetCursor(this);
@@ -122,10 +122,13 @@ namespace WpfSDK.TempCanvasDef
 
             // Tools are indexed by ToolType value; a slot with no tool stays null and the mouse
             // handlers check for that and return.
-            _tools = new ToolBase[(int)ToolType.Count];
+            _tools = new ToolBase[(int)ToolType.Max];
             _tools[(int)ToolType.Select] = new ToolSelect();
             _tools[(int)ToolType.Mouse] = new ToolMouse(_mouseItem);
             _tools[(int)ToolType.Point] = new ToolPoint();
+            _tools[(int)ToolType.Line] = new ToolLine();
+            _tools[(int)ToolType.Rectangle] = new ToolRectangle();
+            _tools[(int)ToolType.Ellipse] = new ToolEllipse();
             _tools[(int)ToolType.Polyline] = new ToolPolyline();
             _tools[(int)ToolType.Polygon] = new ToolPolygon();
             _tools[(int)ToolType.Shield] = new ToolShield();
@@ -304,6 +307,18 @@ namespace WpfSDK.TempCanvasDef
             {
                 case xxxmeasuretype.point:
                     item = new MeasurePoint(this, ref mo);
+                    break;
+
+                case xxxmeasuretype.line:
+                    item = new MeasureLine(this, ref mo);
+                    break;
+
+                case xxxmeasuretype.rectangle:
+                    item = new MeasureRectangle(this, ref mo);
+                    break;
+
+                case xxxmeasuretype.ellipse:
+                    item = new MeasureEllipse(this, ref mo);
                     break;
 
                 case xxxmeasuretype.polyline:

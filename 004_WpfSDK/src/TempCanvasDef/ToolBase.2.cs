@@ -7,24 +7,6 @@ using System.Windows.Resources;
 namespace WpfSDK.TempCanvasDef
 {
     /// <summary>
-    /// Base for the canvas mouse tools; the canvas routes its mouse events to whichever tool is
-    /// active.
-    /// </summary>
-    abstract public class ToolBase
-    {
-        /// <summary>
-        /// Tools without their own cursor fall back to the arrow.
-        /// </summary>
-        virtual public void SetCursor(TempCanvas canvas)
-        {
-            canvas.Cursor = Cursors.Arrow;
-        }
-        abstract public void OnMouseDown(TempCanvas canvas, MouseButtonEventArgs e);
-        abstract public void OnMouseMove(TempCanvas canvas, MouseEventArgs e);
-        abstract public void OnMouseUp(TempCanvas canvas, MouseButtonEventArgs e);
-    }
-
-    /// <summary>
     /// Selects, moves and resizes existing items; the mode set on mouse down decides what moving
     /// the mouse does.
     /// </summary>

@@ -30,8 +30,6 @@ namespace WpfSDK.WardenCanvasDef
                 if (index >= 0 && index < 10)
                 {
                     SetValue(ToolProperty, value);
-                    // An index inside the range whose slot was never filled is null here. Only six
-                    // of the ten slots are set in the constructor.
                     _tools[index].SetCursor(this);
                 }
             }
@@ -156,6 +154,9 @@ namespace WpfSDK.WardenCanvasDef
             _tools[(int)ToolType.Select] = new ToolSelect();
             _tools[(int)ToolType.Mouse] = new ToolMouse(this._mouseItem);
             _tools[(int)ToolType.Point] = new ToolPoint();
+            _tools[(int)ToolType.Line] = new ToolLine();
+            _tools[(int)ToolType.Rectangle] = new ToolRectangle();
+            _tools[(int)ToolType.Ellipse] = new ToolEllipse();
             _tools[(int)ToolType.Polyline] = new ToolPolyline();
             _tools[(int)ToolType.Polygon] = new ToolPolygon();
             _tools[(int)ToolType.Shield] = new ToolShield();
@@ -202,9 +203,9 @@ namespace WpfSDK.WardenCanvasDef
             {
                 if (e.ChangedButton == MouseButton.Right)
                 {
-                    //对于Polyline与Polygon，右键表示结束，与鼠标松开一样。
+                    //对于Polyline、Polygon与Shield，右键表示结束，与鼠标松开一样。
                     //对于其他工具，右键表示显示右键菜单。
-                    if (toolType != ToolType.Polyline && toolType != ToolType.Polygon)
+                    if (toolType != ToolType.Polyline && toolType != ToolType.Polygon && toolType != ToolType.Shield)
                     {
                         ShowContextMenu(e);
                     }
@@ -244,7 +245,7 @@ namespace WpfSDK.WardenCanvasDef
             {
                 if (e.ChangedButton == MouseButton.Right)
                 {
-                    if (toolType == ToolType.Polyline || toolType == ToolType.Polygon)
+                    if (toolType == ToolType.Polyline || toolType == ToolType.Polygon || toolType == ToolType.Shield)
                     {
                         toolBase.OnMouseUp(this, e);
                     }
@@ -267,7 +268,7 @@ namespace WpfSDK.WardenCanvasDef
         {
             string[] keys = new string[]
             {
-                 "Create" ,
+                 "Delete" ,
                 "DeleteAll"
             };
             string[] strs = new string[keys.Length];
@@ -371,6 +372,15 @@ namespace WpfSDK.WardenCanvasDef
             {
                 case xxxmeasuretype.point:
                     mi = new MeasurePoint(this, ref mo);
+                    break;
+                case xxxmeasuretype.line:
+                    mi = new MeasureLine(this, ref mo);
+                    break;
+                case xxxmeasuretype.rectangle:
+                    mi = new MeasureRectangle(this, ref mo);
+                    break;
+                case xxxmeasuretype.ellipse:
+                    mi = new MeasureEllipse(this, ref mo);
                     break;
                 case xxxmeasuretype.polyline:
                     mi = new MeasurePolyline(this, ref mo);

@@ -7,6 +7,7 @@ namespace WpfSDK.WardenCanvasDef
     [Flags]
     internal enum WardenCanvasFlags
     {
+        None = 0,
         /// <summary>
         /// InfraRed引擎已完成初始化
         /// </summary>
