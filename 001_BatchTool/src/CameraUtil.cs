@@ -25,11 +25,11 @@ namespace BatchTool
         /// </summary>
         static QuarerenLoginInfo _xxxLoginInfo;
 
-        static CameraBasicInfo _xxxBasicInfo;
+        static WpfSDK.SDKDef.CameraBasicInfo _xxxBasicInfo;
 
-        static FPAInfo _xxxFPAInfo;
-        static FPAInfoHK160 _xxxFPAInfoHK;
-        static CameraNetworkInfo _xxxNetworkInfo;
+        static WpfSDK.SDKDef.FPAInfo _xxxFPAInfo;
+        static WpfSDK.SDKDef.FPAInfoHK160 _xxxFPAInfoHK;
+        static WpfSDK.SDKDef.CameraNetworkInfo _xxxNetworkInfo;
 
         static Ctl _ctl;
         static CtlX _ctlx;
@@ -198,9 +198,12 @@ namespace BatchTool
                                     _xxxNetworkInfo.MacAddr[i] = Convert.ToByte(cameraId.Substring((i - 2) * 2, 2), 16);
                                 }
 
-                                // The result of this set is not checked, so a failure here still
-                                // reports success.
                                 ret = QuarerenSDK.Quareren_SetCameraNetworkInfo(loginHandle, ref _xxxNetworkInfo);
+
+                                if (ret < 0)
+                                {
+                                    error = OperateError.SetNetworkInfo;
+                                }
                             }
                         }
                     }
@@ -455,7 +458,7 @@ namespace BatchTool
                 }
                 else
                 {
-                    _ctl.Type = CtlType.FactoryStore;
+                    _ctl.Type = CtlType.CtlType_StoreFactory;
                     ret = QuarerenSDK.Quareren_SendControl(loginHandle, ref _ctl);
 
                     if (ret < 0)
@@ -486,7 +489,7 @@ namespace BatchTool
             {
                 int loginHandle = ret;
 
-                _ctl.Type = CtlType.FactoryRestore;
+                _ctl.Type = CtlType.CtlType_RestoreFactory;
                 ret = QuarerenSDK.Quareren_SendControl(loginHandle, ref _ctl);
 
                 if (ret < 0)
@@ -621,7 +624,7 @@ namespace BatchTool
             {
                 int loginHandle = ret;
 
-                _ctlx.Type = CtlXType.DevDateTime;
+                _ctlx.Type = CtlXType.CtlXType_GetTime;
 
                 ret = QuarerenSDK.Quareren_SendControlX(loginHandle, ref _ctlx);
 
@@ -660,7 +663,7 @@ namespace BatchTool
             {
                 int loginHandle = ret;
 
-                _ctlx.Type = CtlXType.UpdateDateTime;
+                _ctlx.Type = CtlXType.CtlXType_SetTime;
                 _ctlx.Time = dt;
 
                 ret = QuarerenSDK.Quareren_SendControlX(loginHandle, ref _ctlx);
@@ -694,7 +697,7 @@ namespace BatchTool
             {
                 int loginHandle = ret;
 
-                _ctlx.Type = CtlXType.UpdateDateTimeInNTP;
+                _ctlx.Type = CtlXType.CtlXType_SyncNTP;
 
                 ret = QuarerenSDK.Quareren_SendControlX(loginHandle, ref _ctlx);
 

@@ -13,7 +13,7 @@ namespace BatchTool
         bool _isSelected;
         int _index;
         String _ip;
-        CameraBasicInfo _basicInfo;
+        WpfSDK.SDKDef.CameraBasicInfo _basicInfo;
 
         /// <summary>
         /// 信息

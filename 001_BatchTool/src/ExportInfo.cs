@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using WpfSDK;
 using WpfSDK.SDKDef;
+using SDKDef = WpfSDK.SDKDef;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using MVVM;
 using log4net;

@@ -88,6 +88,10 @@ namespace BatchTool
             }
             XTypeDescriptor.SetCTD(t, dict, null);
         }
+        public int Head_Version
+        {
+            get { return _bin.Head_Version; }
+        }
         public bool Head_Enable
         {
             get { return _bin.Head_Enable != 0; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using WpfSDK;
 using WpfSDK.SDKDef;
+using SDKDef = WpfSDK.SDKDef;
 using MVVM;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 
@@ -23,11 +24,11 @@ namespace BatchTool
         {
             Type t = typeof(IpInfo);
             Dictionary<string, Attribute[]> dict = new Dictionary<string, Attribute[]>();
-            string[] properties = new string[] { "UseStaticIp", "StaticIp", "SubnetMask", "Gateway", "MacAddr", "Dns", "Dns2", "UseSameIp" };
+            string[] properties = new string[] { "UseStaticIp", "StaticIp", "SubnetMask", "Gateway", "Dns", "Dns2", "UseSameIp" };
             string[] displayNames = new string[properties.Length];
             LanguageManager.GetValues(properties, displayNames);
             // Index i becomes the PropertyOrder, so the order of the array is the order on screen.
-            for (int i = 0; i <= 7; i++)
+            for (int i = 0; i <= 6; i++)
             {
                 string p = properties[i];
                 string d = displayNames[i];
@@ -172,7 +173,7 @@ namespace BatchTool
         /// Writes into the caller's struct through ref. UseSameIp has no counterpart in that struct
         /// and is not copied.
         /// </summary>
-        public void ToNetworkInfo(ref CameraNetworkInfo bin)
+        public void ToNetworkInfo(ref WpfSDK.SDKDef.CameraNetworkInfo bin)
         {
             bin.UseStaticIp = _useStaticIp;
             bin.StaticIp = _staticIp;
@@ -180,6 +181,20 @@ namespace BatchTool
             bin.Gateway = _gateway;
             bin.Dns = _dns;
             bin.Dns2 = _dns2;
+        }
+
+        /// <summary>
+        /// Settings for the index-th ticked device, counting from 0: with UseSameIp every device
+        /// gets StaticIp, otherwise StaticIp plus index (192.168.1.201, .202, ...).
+        /// </summary>
+        public void ToNetworkInfo(ref WpfSDK.SDKDef.CameraNetworkInfo bin, int index)
+        {
+            ToNetworkInfo(ref bin);
+            if (!_useSameIp)
+            {
+                // _staticIp holds the first octet in its low byte, i.e. network order.
+                bin.StaticIp = (uint)System.Net.IPAddress.HostToNetworkOrder(System.Net.IPAddress.NetworkToHostOrder((int)_staticIp) + index);
+            }
         }
     }
 }

@@ -40,6 +40,7 @@ namespace BatchTool
 		{
 			MVVM.MaterialDesignWindow.RegisterCommands(this);
 			this.InitializeComponent();
+			Title = BatchTool.ResourceDef.Loc.AppName2;
 			_clsHead = BatchTool.CoreDef.Core.configService._clsHead;
 			_deviceInfos = new ObservableCollection<DeviceInfo>();
 			this.dgDevice.ItemsSource = _deviceInfos;

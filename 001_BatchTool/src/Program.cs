@@ -22,6 +22,7 @@ namespace BatchTool
 		{
 			try
 			{
+				LogUtil.Init();
 				Guard();
 				AppStatic.Init();
 				var flags = QuarerenSDK.Quareren_DiscoverConfigIP2(IntPtr.Zero);

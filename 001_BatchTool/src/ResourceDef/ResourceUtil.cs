@@ -24,6 +24,18 @@ namespace BatchTool.ResourceDef
 		private static readonly ILog _uiLogger = log4net.LogManager.GetLogger("uiLogger");
 		private static readonly ILog _deviceLogger = log4net.LogManager.GetLogger("deviceLogger");
 
+		/// <summary>
+		/// Sends both loggers to AppStatic.FileLog; called first thing at start.
+		/// </summary>
+		public static void Init()
+		{
+			var layout = new log4net.Layout.PatternLayout("%date [%thread] %-5level %logger - %message%newline");
+			layout.ActivateOptions();
+			var appender = new log4net.Appender.FileAppender { File = AppStatic.FileLog, AppendToFile = true, Encoding = System.Text.Encoding.UTF8, Layout = layout };
+			appender.ActivateOptions();
+			log4net.Config.BasicConfigurator.Configure(appender);
+		}
+
 		public static void Info(string format, params object[] args)
 		{
 			_uiLogger.InfoFormat(format, args);

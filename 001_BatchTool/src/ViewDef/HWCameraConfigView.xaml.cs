@@ -3,7 +3,6 @@ using System.Windows;
 namespace BatchTool.ViewDef
 {
     using MVVM;
-    using WpfSDK.ViewDef;
     using WpfSDK.SDKDef;
     using System.Threading.Tasks;
 
@@ -170,9 +169,8 @@ namespace BatchTool.ViewDef
             Task.Factory.StartNew(() => QuarerenSDK.Quareren_UploadMem(_userHandle, _memType, _memData, memLen))
                 .ContinueWith(x =>
                 {
-                    // Reading Result rethrows any fault from the upload on the UI thread; the
-                    // status code itself is ignored.
-                    _ = x.Result;
+                    // Reading Result rethrows any fault from the upload on the UI thread.
+                    MessageBox.Show(string.Format("{0}, {1}", LanguageManager.GetValue("HWCameraConfig"), LanguageManager.GetValue(x.Result < 0 ? "Fail" : "Success")));
                     btnGet.IsEnabled = true;
                     btnSet.IsEnabled = true;
                     btnRestart.IsEnabled = true;
@@ -192,7 +190,7 @@ namespace BatchTool.ViewDef
         private void btnRestart_Click(object sender, RoutedEventArgs e)
         {
             // Only Type is set; the rest of the struct keeps its default or earlier values.
-            _ctl.Type = CtlType.CMD_DEV_RESTART;
+            _ctl.Type = CtlType.CtlType_RestartCamera;
             QuarerenSDK.Quareren_SendControl(_userHandle, ref _ctl);
         }
     }

@@ -1,6 +1,4 @@
 using IRToolPro.BusiDef;
-using IRToolPro.HJBasicDef;
-using IRToolPro.VideoDef;
 using MVVM;
 using MVVM.Helpers;
 using System;
@@ -16,6 +14,8 @@ using WpfSDK.BasicViews;
 using WpfSDK.FileDef;
 using WpfSDK.SDKDef;
 using WpfSDK.TempCanvasDef;
+using IRDestripConfig = WpfSDK.IRDestripConfig;
+using IRDenoiseConfig = WpfSDK.IRDenoiseConfig;
 
 namespace IRToolPro.BasicViews
 {
@@ -154,7 +154,7 @@ namespace IRToolPro.BasicViews
                 return;
             }
             // A palette change resets the stretch flags to normal before applying.
-            _canvasData.StructCustom.sc.flags = StrechControlFlags.YS_FLAG_SC_Normal;
+            _canvasData.StructCustom.sc.flags = (StrechControlFlags)0;
             _canvasData.StructCustom.palette = item.Type;
             QuarerenPlayback.QuarerenPlayback_SetImage(_ptrPlayback, ref _canvasData.StructCustom.sc,
                 ref _canvasData.StructCustom.palette);
@@ -165,7 +165,7 @@ namespace IRToolPro.BasicViews
             {
                 return;
             }
-            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.MetaData | TempCanvasDataFlags.CustomData);
+            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.Bmp_Palette);
         }
 
         /// <summary>修改伸展参数</summary>
@@ -188,7 +188,7 @@ namespace IRToolPro.BasicViews
             // failed change leaves the stored settings unchanged.
             _canvasData.StructCustom.sc = sc;
             _canvasData.StructCustom.palette = paletteType;
-            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.MetaData | TempCanvasDataFlags.CustomData);
+            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.Bmp_Palette);
         }
 
         /// <summary>修改去条纹</summary>
@@ -196,13 +196,13 @@ namespace IRToolPro.BasicViews
         {
             // The current settings are read into the cached config before the dialog opens, so the
             // dialog starts from the values in use.
-            QuarerenPlayback.QuarerenPlayback_ConfigDestrip(_ptrPlayback, ref _destripConfig._bin, (int)YS_DestripConfigFlags.YS_DC_Get);
+            QuarerenPlayback.QuarerenPlayback_ConfigDestrip(_ptrPlayback, ref _destripConfig._bin, 0);
             ChangeDestripView.Instance.ShowConfig(_destripConfig, changeDestrip);
         }
         /// <summary>修改去条纹</summary>
         private void changeDestrip(IRDestripConfig config)
         {
-            int ret = QuarerenPlayback.QuarerenPlayback_ConfigDestrip(_ptrPlayback, ref config._bin, (int)YS_DestripConfigFlags.YS_DC_Set);
+            int ret = QuarerenPlayback.QuarerenPlayback_ConfigDestrip(_ptrPlayback, ref config._bin, 1);
             if (ret < 0)
             {
                 return;
@@ -212,19 +212,19 @@ namespace IRToolPro.BasicViews
             {
                 return;
             }
-            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.MetaData | TempCanvasDataFlags.CustomData);
+            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.Bmp_Palette);
         }
 
         /// <summary>修改降噪</summary>
         private void btnChangeDenoise_Click(object sender, RoutedEventArgs e)
         {
-            QuarerenPlayback.QuarerenPlayback_ConfigDenoise(_ptrPlayback, ref _denoiseConfig._bin, (int)YS_DenoiseConfigFlags.YS_DnC_Get);
+            QuarerenPlayback.QuarerenPlayback_ConfigDenoise(_ptrPlayback, ref _denoiseConfig._bin, 0);
             ChangeDenoiseView.Instance.ShowConfig(_denoiseConfig, changeDenoise);
         }
         /// <summary>修改降噪</summary>
         private void changeDenoise(IRDenoiseConfig config)
         {
-            int ret = QuarerenPlayback.QuarerenPlayback_ConfigDenoise(_ptrPlayback, ref config._bin, (int)YS_DenoiseConfigFlags.YS_DnC_Set);
+            int ret = QuarerenPlayback.QuarerenPlayback_ConfigDenoise(_ptrPlayback, ref config._bin, 1);
             if (ret < 0)
             {
                 return;
@@ -234,7 +234,7 @@ namespace IRToolPro.BasicViews
             {
                 return;
             }
-            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.MetaData | TempCanvasDataFlags.CustomData);
+            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.Bmp_Palette);
         }
         #endregion
 
@@ -277,8 +277,7 @@ namespace IRToolPro.BasicViews
                 filename = filename.Substring(0, index - 4) + ".jpg";
             }
             /* 配置 */
-            _canvasData.CoverImageSize = (int)YS_CoverSize.YS_CS_BMP_WIDTH
-                                       * (int)YS_CoverSize.YS_CS_BMP_HEIGHT * 3;
+            _canvasData.CoverImageSize = SDKContext.Const_CoverImageSizeMax;
             WriteableBitmap wbCover = _tfi.wbCover;
             tempCanvas.SaveCoverImage(_canvasData, ref wbCover);
             tempCanvas.SaveData(_canvasData);

@@ -12,6 +12,8 @@ using WpfSDK;
 using WpfSDK.BasicViews;
 using WpfSDK.FileDef;
 using WpfSDK.SDKDef;
+using IRDestripConfig = WpfSDK.IRDestripConfig;
+using IRDenoiseConfig = WpfSDK.IRDenoiseConfig;
 
 namespace IRToolPro.BasicViews {
 	/// <summary>
@@ -356,8 +358,7 @@ namespace IRToolPro.BasicViews {
 				return;
 			}
 			this.slider.Minimum=0;
-			// Maximum equals frame_count, while the convert range ends at frame_count-1.
-			this.slider.Maximum=this._stream._sfh.frame_count;
+			this.slider.Maximum=(int)this._stream._sfh.frame_count-1;
 			this.txtFrameCount.Text=this._stream._sfh.frame_count.ToString();
 			this._isPlaying=false;
 			this._isPaused=false;

@@ -219,9 +219,7 @@ namespace IRToolPro.ConfigDef
                 if (value != this._bin.StrechControl.StrechType)
                 {
                     this._bin.StrechControl.StrechType = value;
-                    // The change notice uses "Image_StrechType", not the property name, so
-                    // bindings to "StrechType" do not see it.
-                    OnPropertyChanged("Image_StrechType");
+                    OnPropertyChanged("StrechType");
                 }
             }
         }
@@ -240,8 +238,7 @@ namespace IRToolPro.ConfigDef
                 if (value != this._bin.StrechControl.Gain && value > 0.09 && value < 10.01)
                 {
                     this._bin.StrechControl.Gain = value;
-                    // The notice name "Image_Gain" differs from the property name "Gain".
-                    OnPropertyChanged("Image_Gain");
+                    OnPropertyChanged("Gain");
                 }
             }
         }
@@ -257,7 +254,7 @@ namespace IRToolPro.ConfigDef
                 {
                     // Sets flags to the Temp2Gray value, replacing any other flag bits, before the
                     // value itself is stored.
-                    this._bin.StrechControl.flags = WpfSDK.SDKDef.StrechControlFlags.StrechControlFlags_Temp2Gray;
+                    this._bin.StrechControl.flags = WpfSDK.SDKDef.StrechControlFlags.SCF_Temp2Gray;
                     this._bin.StrechControl.Temp2Gray = value;
                     OnPropertyChanged("Temp2Gray");
                 }

@@ -332,12 +332,7 @@ namespace IRToolPro.CoreDef
             {
                 return;
             }
-            strechControl.flags = WpfSDK.SDKDef.StrechControlFlags.CONTROL_PALETTE_TYPE |
-                                        WpfSDK.SDKDef.StrechControlFlags.CONTROL_STRECH_MODE |
-                                        WpfSDK.SDKDef.StrechControlFlags.CONTROL_SYS_BRIGHTNESS |
-                                        WpfSDK.SDKDef.StrechControlFlags.CONTROL_SYS_CONTRAST |
-                                        WpfSDK.SDKDef.StrechControlFlags.CONTROL_SYS_GLOBAL_BRIGHTNESS |
-                                        WpfSDK.SDKDef.StrechControlFlags.CONTROL_RECT;
+            strechControl.flags = WpfSDK.SDKDef.StrechControlFlags.SCF_Frame;
             WpfSDK.SDKDef.QuarerenPlayback.QuarerenPlayback_SetImage(_ptrPlayback, ref strechControl, ref paletteType);
         }
 
@@ -545,7 +540,7 @@ namespace IRToolPro.CoreDef
             if (0 > ret){ return ret; }
             // All image controls are applied, so the MP4 uses the caller's palette and stretch
             // settings.
-            info.StrechControl.flags = WpfSDK.SDKDef.StrechControlFlags.CONTROL_ALL_SET;
+            info.StrechControl.flags = WpfSDK.SDKDef.StrechControlFlags.SCF_All;
             WpfSDK.SDKDef.QuarerenPlayback.QuarerenPlayback_SetImage(_ptrPlayback, ref info.StrechControl, ref info.PaletteType);
 
             _frameConverted = info.FrameConverted;
@@ -922,7 +917,7 @@ namespace IRToolPro.CoreDef
         }
 
         /// <summary>
-        /// Starts both streams, infrared first. The larger of the two results is returned, so 0
+        /// Starts both streams, infrared first. The smaller of the two results is returned, so 0
         /// only when neither failed with a negative code.
         /// </summary>
         public int StartPreview(ClsDevice clsDevice, DEL_FrameRecved irFrameRecved, DEL_FrameRecved visFrameRecved)
@@ -932,7 +927,7 @@ namespace IRToolPro.CoreDef
             ret = startPreview(clsDevice);
             _visFrameRecved = visFrameRecved;
             tmp = visStartPreview(clsDevice);
-            return ret < tmp ? tmp : ret;
+            return ret < tmp ? ret : tmp;
         }
 
         public void StopPreview()
@@ -971,8 +966,6 @@ namespace IRToolPro.CoreDef
             {
                 return;
             }
-            // The BCSP control is always cleared for live preview.
-            strechControl.flags &= ~WpfSDK.SDKDef.StrechControlFlags.CONTROL_BCSP;
             WpfSDK.SDKDef.QuarerenSDK.Quareren_PreviewSetImage(_previewHandle, ref strechControl, paletteType);
         }
 
@@ -982,7 +975,7 @@ namespace IRToolPro.CoreDef
             {
                 return -1;
             }
-            _ctlx.Type = WpfSDK.SDKDef.CtlXType.PTZCMD;
+            _ctlx.Type = WpfSDK.SDKDef.CtlXType.CtlXType_ExecutePtz;
             _ctlx.PtzCmd.act = (byte)act;
             _ctlx.PtzCmd.arg = arg;
             return WpfSDK.SDKDef.QuarerenSDK.Quareren_SendControlX(_userHandle, ref _ctlx);
@@ -993,7 +986,7 @@ namespace IRToolPro.CoreDef
         /// </summary>
         public int PtzControl_Stop(WpfSDK.SDKDef.ePtzAction act, byte arg)
         {
-            return PtzControl(WpfSDK.SDKDef.ePtzAction.PTZ_ACT_STOP, 255);
+            return PtzControl(WpfSDK.SDKDef.ePtzAction.Stop, 255);
         }
 
         //--------------------------------------------------------------------------

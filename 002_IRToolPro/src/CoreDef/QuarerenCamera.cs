@@ -1,6 +1,8 @@
 using System;
 using WpfSDK;
 using WpfSDK.SDKDef;
+using FixInfo = WpfSDK.SDKDef.FixInfo;
+using CameraBasicInfo = WpfSDK.SDKDef.CameraBasicInfo;
 
 namespace IRToolPro.CoreDef
 {
@@ -100,7 +102,7 @@ namespace IRToolPro.CoreDef
             // Frames that arrive after StopPreview cleared the handler are dropped.
             if (_frameRecved != null)
             {
-                if (errorCode == (int)YS_ErrorCode.YS_ERROR_NOERROR)
+                if (errorCode == 0)
                 {
                     _frameRecved(errorCode, ref dataFrame);
                 }
@@ -139,24 +141,15 @@ namespace IRToolPro.CoreDef
             int ret = QuarerenSDK.Quareren_GetFixInfo(_userHandle, ref _fixInfo);
             if (ret >= 0)
             {
-                /* YSDK_SetGearFocusRatioLevelX */
-                _ctlx.Type = CtlXType.YSDK_SetGearFocusRatioLevelX;
+                _ctlx.Type = CtlXType.CtlXType_GetGear;
                 ret = QuarerenSDK.Quareren_SendControlX(_userHandle, ref _ctlx);
                 // If reading the gear level fails, the last known value is kept and preview still
                 // starts.
-                if (ret == (int)YS_ErrorCode.YS_ERROR_NOERROR)
+                if (ret == 0)
                 {
                     _gearLevel = _ctlx.GearLevel;
                 }
                 _frameRecved = frameRecved;
-
-                // For cameras whose id starts with 'H', the file-stream type is replaced by the
-                // single-file variant.
-                if (dataType == (int)YS_DataType.YS_TYPE_FileStream
-                    && _cameraBasicInfo.CameraId[0] == 'H')
-                {
-                    dataType = (int)YS_DataType.YS_TYPE_FileStreamOne;
-                }
                 _previewInfo.DataType = dataType;
                 _previewHandle = QuarerenSDK.Quareren_StartPreview(_userHandle, ref _previewInfo);
                 if (_previewHandle < 0)
@@ -171,7 +164,7 @@ namespace IRToolPro.CoreDef
                     _ffh.fix_info = _fixInfo;
                     _ffh.width = _cameraBasicInfo.DataWidth;
                     _ffh.height = _cameraBasicInfo.DataHeight;
-                    return (int)YS_ErrorCode.YS_ERROR_NOERROR;
+                    return 0;
                 }
             }
             // Reached when reading fix info or starting preview fails; it undoes the login.
@@ -220,10 +213,9 @@ namespace IRToolPro.CoreDef
             int ret;
             // JPEG is saved as one IR frame through the login handle, not the preview handle; the
             // other types start a recording on the preview.
-            if ((int)YS_FileType.YS_FILETYPE_JPEG == filetype)
+            if (4 == filetype)
             {
-                ret = QuarerenSDK.Quareren_SaveFrame(_userHandle, filename,
-                    (int)YS_FileType.YS_FILETYPE_IR);
+                ret = QuarerenSDK.Quareren_SaveFrame(_userHandle, filename, 1);
             }
             else
             {
@@ -268,7 +260,7 @@ namespace IRToolPro.CoreDef
                 // Returns -7 here, unlike the -1 that the other methods return when not logged in.
                 return -7; // YSDK_ORDER
             }
-            _ctl.Type = CtlType.YSDK_ManualFFC;
+            _ctl.Type = CtlType.CtlType_ManualFFC;
             return QuarerenSDK.Quareren_SendControl(_userHandle, ref _ctl);
         }
         #endregion
@@ -277,17 +269,13 @@ namespace IRToolPro.CoreDef
         public void SetImage(int paletteType, ref strech_control strechControl)
         {
             // Only image-type previews accept stretch settings; otherwise the call does nothing.
-            if (_previewHandle < 0 || _previewInfo.DataType != (int)YS_DataType.YS_TYPE_Image)
+            if (_previewHandle < 0 || _previewInfo.DataType != (int)xxxdatatype.temp)
             {
                 return;
             }
             // The caller's flags are overwritten, so any flags the caller set are lost, and the
             // caller sees the new value through ref.
-            strechControl.flags = StrechControlFlags.YS_FLAG_SC_MANUAL_CLIP
-                                | StrechControlFlags.YS_FLAG_SC_RECORDED
-                                | StrechControlFlags.YS_FLAG_SC_BAND
-                                | StrechControlFlags.YS_FLAG_SC_PALETTE_EX
-                                | StrechControlFlags.YS_FLAG_SC_INFO;
+            strechControl.flags = StrechControlFlags.SCF_All;
             QuarerenSDK.Quareren_PreviewSetImage(_previewHandle, ref strechControl, paletteType);
         }
 
@@ -319,7 +307,7 @@ namespace IRToolPro.CoreDef
 
         public int EnableMask(int enable)
         {
-            if (_previewHandle < 0 || _previewInfo.DataType != (int)YS_DataType.YS_TYPE_Image)
+            if (_previewHandle < 0 || _previewInfo.DataType != (int)xxxdatatype.temp)
             {
                 return -1;
             }
@@ -335,7 +323,7 @@ namespace IRToolPro.CoreDef
             {
                 return -1;
             }
-            _ctlx.Type = CtlXType.YSDK_PTZ_ControlX;
+            _ctlx.Type = CtlXType.CtlXType_ExecutePtz;
             _ctlx.PtzCmd.act = (byte)act;
             _ctlx.PtzCmd.arg = (byte)arg;
             return QuarerenSDK.Quareren_SendControlX(_userHandle, ref _ctlx);
@@ -343,8 +331,8 @@ namespace IRToolPro.CoreDef
 
         public int PtzControl_Stop(ePtzAction act, byte arg)
         {
-            // The arguments are ignored; stopping always sends the none action with 255.
-            return PtzControl(ePtzAction.none, 255);
+            // The arguments are ignored; stopping always sends the Stop action with 255.
+            return PtzControl(ePtzAction.Stop, 255);
         }
         #endregion
     }

@@ -7,6 +7,7 @@ using Abt.Controls.SciChart.Model.DataSeries;
 using Abt.Controls.SciChart.Visuals.RenderableSeries;
 using IRToolPro.CoreDef;
 using WpfSDK;
+using SDKDef = WpfSDK.SDKDef;
 
 namespace IRToolPro.TempCanvasDef
 {
@@ -147,7 +148,7 @@ namespace IRToolPro.TempCanvasDef
         private void ChangeGMO_Chart(ref SDKDef.xxxmeasure mo)
         {
             SDKDef.xxxmeasureflags flags = mo.measureflags;
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
             {
                 FastLineRenderableSeries renderableSeries = _seriesArray[0];
                 if (renderableSeries == null)
@@ -164,7 +165,7 @@ namespace IRToolPro.TempCanvasDef
                 renderableSeries.DataSeries.SeriesName = string.Format("GMax");
             }
 
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
             {
                 FastLineRenderableSeries renderableSeries = _seriesArray[1];
                 if (renderableSeries == null)
@@ -179,7 +180,7 @@ namespace IRToolPro.TempCanvasDef
                 renderableSeries.DataSeries.SeriesName = string.Format("GMin");
             }
 
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
             {
                 FastLineRenderableSeries renderableSeries = _seriesArray[2];
                 if (renderableSeries == null)
@@ -199,7 +200,7 @@ namespace IRToolPro.TempCanvasDef
         {
             int id = mo.id;
             SDKDef.xxxmeasureflags flags = mo.measureflags;
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
             {
                 // The region id is 1 to 16, so its Max, Min and Avg series occupy id * 3 to id * 3
                 // + 2. For example, id 2 uses slots 6, 7 and 8. The top id, 16, reaches slot 50,
@@ -218,7 +219,7 @@ namespace IRToolPro.TempCanvasDef
                 renderableSeries.DataSeries.SeriesName = string.Format("M{0}_Max", id);
             }
 
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
             {
                 int indexSeries = id * 3 + 1;
                 FastLineRenderableSeries renderableSeries = _seriesArray[indexSeries];
@@ -234,7 +235,7 @@ namespace IRToolPro.TempCanvasDef
                 renderableSeries.DataSeries.SeriesName = string.Format("M{0}_Min", id);
             }
 
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
             {
                 int indexSeries = id * 3 + 2;
                 FastLineRenderableSeries renderableSeries = _seriesArray[indexSeries];
@@ -255,7 +256,7 @@ namespace IRToolPro.TempCanvasDef
         {
             
             SDKDef.xxxmeasuretype type = mo.measuretype;
-            if (type == SDKDef.xxxmeasuretype.LMO_TYPE_POINT)
+            if (type == SDKDef.xxxmeasuretype.point)
             {
                 double x = mo.xydata[0];
                 double y = mo.xydata[1];
@@ -309,7 +310,7 @@ namespace IRToolPro.TempCanvasDef
                 pf.Segments.Add(new LineSegment(__tmpPoint2, true));
                 pg.Figures.Add(pf);
             }
-            else if (type == SDKDef.xxxmeasuretype.LMO_TYPE_LINE || type == SDKDef.xxxmeasuretype.LMO_TYPE_AREA)
+            else if (type == SDKDef.xxxmeasuretype.polyline || type == SDKDef.xxxmeasuretype.polygon)
             {
                 ushort[] xydata = mo.xydata;
                 int points = mo.points;
@@ -330,7 +331,7 @@ namespace IRToolPro.TempCanvasDef
                 
                 pg.Clear();
                 PathFigure pf = new PathFigure();
-                if (type == SDKDef.xxxmeasuretype.LMO_TYPE_AREA)
+                if (type == SDKDef.xxxmeasuretype.polygon)
                 {
                     // A closed figure draws an area's last edge back to its first vertex. Lines
                     // stay open.
@@ -518,7 +519,7 @@ namespace IRToolPro.TempCanvasDef
 
             Pen pen = CanvasStatic.PenLimeGreen;
             SDKDef.xxxmeasureflags measureflags = mo.measureflags;
-            if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_GMax))
+            if (measureflags.HasFlag(SDKDef.xxxmeasureflags.track_max))
             {
                 _canvasD2D.T2D(mr.maxX, mr.maxY, ref __tmpPoint1);
                 CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
@@ -527,7 +528,7 @@ namespace IRToolPro.TempCanvasDef
                 formattedText2.SetForegroundBrush(brush);
                 CanvasStatic.DrawTrackText(dc, formattedText2, ref __tmpPoint1, ref _canvasD2D.RectImage);
             }
-            if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_GMin))
+            if (measureflags.HasFlag(SDKDef.xxxmeasureflags.track_min))
             {
                 _canvasD2D.T2D(mr.minX, mr.minY, ref __tmpPoint1);
                 CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
@@ -541,7 +542,7 @@ namespace IRToolPro.TempCanvasDef
             Pen pen;
 
             SDKDef.xxxmeasuretype measureType = mo.measuretype;
-            if (measureType == SDKDef.xxxmeasuretype.LMO_TYPE_POINT)
+            if (measureType == SDKDef.xxxmeasuretype.point)
             {
                 pen = CanvasStatic.PenLimeGreen;
             }
@@ -555,14 +556,14 @@ namespace IRToolPro.TempCanvasDef
             SDKDef.xxxmeasureflags measureflags = mo.measureflags;
             // Point regions skip the extreme-position markers, because their single location is
             // already marked by the cross.
-            if (measureType != SDKDef.xxxmeasuretype.LMO_TYPE_POINT)
+            if (measureType != SDKDef.xxxmeasuretype.point)
             {
-                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_GMax))
+                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.track_max))
                 {
                     _canvasD2D.T2D(mr.maxX, mr.maxY, ref __tmpPoint1);
                     CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
                 }
-                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_GMin))
+                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.track_min))
                 {
                     _canvasD2D.T2D(mr.minX, mr.minY, ref __tmpPoint1);
                     CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
@@ -576,21 +577,21 @@ namespace IRToolPro.TempCanvasDef
             string fmt1 = string.Format("M{0}", mo.id);
             // A point region shows a single reading. Other regions list Max, Avg and Min, each on
             // its own line and only when its flag is set.
-            if (mo.measuretype == SDKDef.xxxmeasuretype.LMO_TYPE_POINT)
+            if (mo.measuretype == SDKDef.xxxmeasuretype.point)
             {
                 fmt1 += string.Format(": {0:F1}", mr.avg);
             }
             else
             {
-                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
                 {
                     fmt1 += string.Format("\r\nMax: {0:F1}", mr.max);
                 }
-                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
                 {
                     fmt1 += string.Format("\r\nAvg: {0:F1}", mr.avg);
                 }
-                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+                if (measureflags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
                 {
                     fmt1 += string.Format("\r\nMin: {0:F1}", mr.min);
                 }
@@ -610,17 +611,17 @@ namespace IRToolPro.TempCanvasDef
             double dx,dy;
             // The label box is placed around textPos according to textpos, with a 4-unit gap. Any
             // value other than LT, LB or RT falls through to right-bottom.
-            if (SDKDef.xxxtextpos.TEXTPOS_LT == textpos)
+            if (SDKDef.xxxtextpos.LeftTop == textpos)
             {
                 dx = textPos.X - textWidth - ConstTrack_TextDx;
                 dy = textPos.Y - textHeight - ConstTrack_TextDy;
             }
-            else if (SDKDef.xxxtextpos.TEXTPOS_LB == textpos)
+            else if (SDKDef.xxxtextpos.LeftBottom == textpos)
             {
                 dx = textPos.X - textWidth - ConstTrack_TextDx;
                 dy = textPos.Y + ConstTrack_TextDy;
             }
-            else if (SDKDef.xxxtextpos.TEXTPOS_RT == textpos)
+            else if (SDKDef.xxxtextpos.RightTop == textpos)
             {
                 dx = textPos.X + ConstTrack_TextDx;
                 dy = textPos.Y - textHeight - ConstTrack_TextDy;
@@ -645,7 +646,7 @@ namespace IRToolPro.TempCanvasDef
         {
             SDKDef.xxxmeasuretype type = mo.measuretype;
             Pen pen;
-            if (type == SDKDef.xxxmeasuretype.LMO_TYPE_POINT)
+            if (type == SDKDef.xxxmeasuretype.point)
             {
                 pen = CanvasStatic.PenLimeGreen;
             }
@@ -659,14 +660,14 @@ namespace IRToolPro.TempCanvasDef
             SDKDef.xxxmeasureflags flags = mo.measureflags;
 
             string textContent;
-            if (type != SDKDef.xxxmeasuretype.LMO_TYPE_POINT)
+            if (type != SDKDef.xxxmeasuretype.point)
             {
-                if ((flags & SDKDef.xxxmeasureflags.MeasureFlag_GMax) == SDKDef.xxxmeasureflags.MeasureFlag_GMax)
+                if ((flags & SDKDef.xxxmeasureflags.track_max) == SDKDef.xxxmeasureflags.track_max)
                 {
                     _canvasD2D.T2D(mr.maxX, mr.maxY, ref __tmpPoint1);
                     CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
                 }
-                if ((flags & SDKDef.xxxmeasureflags.MeasureFlag_GMin) == SDKDef.xxxmeasureflags.MeasureFlag_GMin)
+                if ((flags & SDKDef.xxxmeasureflags.track_min) == SDKDef.xxxmeasureflags.track_min)
                 {
                     _canvasD2D.T2D(mr.minX, mr.minY, ref __tmpPoint1);
                     CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
@@ -717,17 +718,17 @@ namespace IRToolPro.TempCanvasDef
                 return;//图表没有初始化，不处理,防止死机
 
             SDKDef.xxxmeasureflags flags = _structMT.GMO.measureflags;
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
             {
                 // This slot exists only if ChangeGMO_Chart saw the same flag. The flags checked
                 // here must stay identical to the ones used there, or Append hits a null slot.
                 _dataSeriesArray[0].Append(dt, _structMTR.GMR.max);
             }
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
             {
                 _dataSeriesArray[1].Append(dt, _structMTR.GMR.min);
             }
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
             {
                 _dataSeriesArray[2].Append(dt, _structMTR.GMR.avg);
             }
@@ -742,15 +743,15 @@ namespace IRToolPro.TempCanvasDef
                 // stay free for the whole-frame series. For example, region 0 uses slots 3, 4 and
                 // 5, and region 15 uses slots 48, 49 and 50.
                 int indexSeries = (i + 1) * 3;
-                if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+                if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
                 {
                     _dataSeriesArray[indexSeries].Append(dt, lmrArray[i].max);
                 }
-                if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+                if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
                 {
                     _dataSeriesArray[indexSeries + 1].Append(dt, lmrArray[i].min);
                 }
-                if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+                if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
                 {
                     _dataSeriesArray[indexSeries + 2].Append(dt, lmrArray[i].avg);
                 }
@@ -760,15 +761,15 @@ namespace IRToolPro.TempCanvasDef
         public void ChartInitItems(IList<ChartItem> itemList)
         {
             SDKDef.xxxmeasureflags flags = _structMT.GMO.measureflags;
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
             {
                 itemList.Add(new ChartItem(_seriesArray[0]));
             }
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
             {
                 itemList.Add(new ChartItem(_seriesArray[1]));
             }
-            if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+            if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
             {
                 itemList.Add(new ChartItem(_seriesArray[2]));
             }
@@ -782,15 +783,15 @@ namespace IRToolPro.TempCanvasDef
                 // same flags. Call this after ChangeTemplate so that _lmoCount and the flags are
                 // current.
                 int indexSeries = (i + 1) * 3;
-                if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMax))
+                if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_max))
                 {
                     itemList.Add(new ChartItem(_seriesArray[indexSeries]));
                 }
-                if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LMin))
+                if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_min))
                 {
                     itemList.Add(new ChartItem(_seriesArray[indexSeries + 1]));
                 }
-                if (flags.HasFlag(SDKDef.xxxmeasureflags.MeasureFlag_LAvg))
+                if (flags.HasFlag(SDKDef.xxxmeasureflags.plot_avg))
                 {
                     itemList.Add(new ChartItem(_seriesArray[indexSeries + 2]));
                 }

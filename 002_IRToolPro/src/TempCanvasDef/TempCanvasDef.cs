@@ -45,9 +45,9 @@ namespace IRToolPro.TempCanvasDef
             this._canvasConfig = canvas._D2D;
 
             this._mo = xxxmeasure.Create();
-            _mo.measuretype = xxxmeasuretype.Rect;
-            // Rectangle measurement with a width of 1, so the result covers the single temperature
-            // pixel under the mouse.
+            _mo.measuretype = xxxmeasuretype.point;
+            // Point measurement with a radius of 1, so the result covers the temperature pixels
+            // under the mouse.
             _mo.xydata[2] = 1;
         }
 
@@ -413,8 +413,8 @@ namespace IRToolPro.TempCanvasDef
 
                 UnmanagedMemoryStream ums = new UnmanagedMemoryStream(
                     (byte*)_D2D.saveBuffer.ToPointer(),
-                    VideoCanvasD2D.Const_CoverImageSizeMax,
-                    VideoCanvasD2D.Const_CoverImageSizeMax,
+                    TempCanvasD2D.Const_CoverImageSizeMax,
+                    TempCanvasD2D.Const_CoverImageSizeMax,
                     FileAccess.Write);
 
                 encoder.Save(ums);
@@ -425,7 +425,7 @@ namespace IRToolPro.TempCanvasDef
                 // A JPEG that fills the whole buffer is treated as failed and written with zero
                 // length; an encoding exception also leaves the length at zero, so the file still
                 // gets the data block.
-                if (jpgBytesWritten >= VideoCanvasD2D.Const_CoverImageSizeMax)
+                if (jpgBytesWritten >= TempCanvasD2D.Const_CoverImageSizeMax)
                 {
                     jpgBytesWritten = 0;
                 }

@@ -188,7 +188,7 @@ namespace IRToolPro.VideoCanvasDef
             FastLineRenderableSeries series = null;
             XyDataSeries<DateTime, float> ds = null;
 
-            if (flags.HasFlag(xxxmeasureflags.HasMaximum))
+            if (flags.HasFlag(xxxmeasureflags.plot_max))
             {
                 series = _seriesArray[0];
                 if (series == null)
@@ -205,7 +205,7 @@ namespace IRToolPro.VideoCanvasDef
                 series.DataSeries.SeriesName = string.Format("GMax");
             }
 
-            if (flags.HasFlag(xxxmeasureflags.HasMinimum))
+            if (flags.HasFlag(xxxmeasureflags.plot_min))
             {
                 series = _seriesArray[1];
                 if (series == null)
@@ -222,7 +222,7 @@ namespace IRToolPro.VideoCanvasDef
                 series.DataSeries.SeriesName = string.Format("GMin");
             }
 
-            if (flags.HasFlag(xxxmeasureflags.HasAverage))
+            if (flags.HasFlag(xxxmeasureflags.plot_avg))
             {
                 series = _seriesArray[2];
                 if (series == null)
@@ -251,7 +251,7 @@ namespace IRToolPro.VideoCanvasDef
             FastLineRenderableSeries series = null;
             XyDataSeries<DateTime, float> ds = null;
 
-            if (flags.HasFlag(xxxmeasureflags.HasMaximum))
+            if (flags.HasFlag(xxxmeasureflags.plot_max))
             {
                 int series_i = index * 3;//Max
                 series = _seriesArray[series_i];
@@ -269,7 +269,7 @@ namespace IRToolPro.VideoCanvasDef
                 series.DataSeries.SeriesName = string.Format("M{0}_Max", index);
             }
 
-            if (flags.HasFlag(xxxmeasureflags.HasMinimum))
+            if (flags.HasFlag(xxxmeasureflags.plot_min))
             {
                 int series_i = index * 3 + 1;//Min
                 series = _seriesArray[series_i];
@@ -287,7 +287,7 @@ namespace IRToolPro.VideoCanvasDef
                 series.DataSeries.SeriesName = string.Format("M{0}_Min", index);
             }
 
-            if (flags.HasFlag(xxxmeasureflags.HasAverage))
+            if (flags.HasFlag(xxxmeasureflags.plot_avg))
             {
                 int series_i = index * 3 + 2;//Avg
                 series = _seriesArray[series_i];
@@ -375,15 +375,15 @@ namespace IRToolPro.VideoCanvasDef
             }
 
             xxxmeasureflags flags = _structMT.GMO.measureflags;
-            if (flags.HasFlag(xxxmeasureflags.HasMaximum))
+            if (flags.HasFlag(xxxmeasureflags.plot_max))
             {
                 _dataSeriesArray[0].Append(dt, _structMTR.GMR.max);
             }
-            if (flags.HasFlag(xxxmeasureflags.HasMinimum))
+            if (flags.HasFlag(xxxmeasureflags.plot_min))
             {
                 _dataSeriesArray[1].Append(dt, _structMTR.GMR.min);
             }
-            if (flags.HasFlag(xxxmeasureflags.HasAverage))
+            if (flags.HasFlag(xxxmeasureflags.plot_avg))
             {
                 _dataSeriesArray[2].Append(dt, _structMTR.GMR.avg);
             }
@@ -395,15 +395,15 @@ namespace IRToolPro.VideoCanvasDef
             {
                 flags = _structMT.LMOArray[i].measureflags;
 
-                if (flags.HasFlag(xxxmeasureflags.HasMaximum))
+                if (flags.HasFlag(xxxmeasureflags.plot_max))
                 {
                     _dataSeriesArray[j].Append(dt, lmrArray[i].max);
                 }
-                if (flags.HasFlag(xxxmeasureflags.HasMinimum))
+                if (flags.HasFlag(xxxmeasureflags.plot_min))
                 {
                     _dataSeriesArray[j + 1].Append(dt, lmrArray[i].min);
                 }
-                if (flags.HasFlag(xxxmeasureflags.HasAverage))
+                if (flags.HasFlag(xxxmeasureflags.plot_avg))
                 {
                     _dataSeriesArray[j + 2].Append(dt, lmrArray[i].avg);
                 }
@@ -417,15 +417,15 @@ namespace IRToolPro.VideoCanvasDef
         public void ChartInitItems(IList<ChartItem> itemList)
         {
             xxxmeasureflags flags = _structMT.GMO.measureflags;
-            if (flags.HasFlag(xxxmeasureflags.HasMaximum))
+            if (flags.HasFlag(xxxmeasureflags.plot_max))
             {
                 itemList.Add(new ChartItem(_seriesArray[0]));
             }
-            if (flags.HasFlag(xxxmeasureflags.HasMinimum))
+            if (flags.HasFlag(xxxmeasureflags.plot_min))
             {
                 itemList.Add(new ChartItem(_seriesArray[1]));
             }
-            if (flags.HasFlag(xxxmeasureflags.HasAverage))
+            if (flags.HasFlag(xxxmeasureflags.plot_avg))
             {
                 itemList.Add(new ChartItem(_seriesArray[2]));
             }
@@ -434,15 +434,15 @@ namespace IRToolPro.VideoCanvasDef
             {
                 flags = _structMT.LMOArray[i].measureflags;
 
-                if (flags.HasFlag(xxxmeasureflags.HasMaximum))
+                if (flags.HasFlag(xxxmeasureflags.plot_max))
                 {
                     itemList.Add(new ChartItem(_seriesArray[j]));
                 }
-                if (flags.HasFlag(xxxmeasureflags.HasMinimum))
+                if (flags.HasFlag(xxxmeasureflags.plot_min))
                 {
                     itemList.Add(new ChartItem(_seriesArray[j + 1]));
                 }
-                if (flags.HasFlag(xxxmeasureflags.HasAverage))
+                if (flags.HasFlag(xxxmeasureflags.plot_avg))
                 {
                     itemList.Add(new ChartItem(_seriesArray[j + 2]));
                 }

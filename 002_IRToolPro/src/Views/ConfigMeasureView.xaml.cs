@@ -98,7 +98,7 @@ namespace IRToolPro.Views
             cmbPalette.ItemsSource = lcvPalettes;
             // The palette list is indexed by the palette type value, so index and enum value must
             // stay in the same order.
-            cmbPalette.SelectedIndex = (int)InfraredPaletteType.Rainbow;
+            cmbPalette.SelectedIndex = (int)xxxpalette.RainBow;
 
             this.btnMouse.PreviewMouseDown += btnTool_PreviewMouseDown;
             this.btnSelect.PreviewMouseDown += btnTool_PreviewMouseDown;
@@ -145,7 +145,7 @@ namespace IRToolPro.Views
             if (err < 0)
                 return;
 
-            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.image | TempCanvasDataFlags.palette);
+            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.Bmp_Palette);
         }
         private void btnChangeStrech_Click(object sender, RoutedEventArgs e)
         {
@@ -167,7 +167,7 @@ namespace IRToolPro.Views
                 return;
             _canvasData.StructCustom.sc = sc;
             _canvasData.StructCustom.palette = paletteType;
-            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.image | TempCanvasDataFlags.palette);
+            tempCanvas.ChangeData(_canvasData, TempCanvasDataFlags.Bmp_Palette);
         }
         private void btnSaveAndClose_Click(object sender, RoutedEventArgs e)
         {
@@ -212,7 +212,7 @@ namespace IRToolPro.Views
             _canvasData.Dfh = (DataFrameHeader)Marshal.PtrToStructure(_dataFrameStruct.Head, typeof(DataFrameHeader));
 
             // Every load starts on the Rainbow palette, regardless of the palette used last time.
-            _canvasData.StructCustom.palette = (int)InfraredPaletteType.Rainbow;
+            _canvasData.StructCustom.palette = (int)xxxpalette.RainBow;
             _canvasData.StructCustom.mt.Copy(ref mt);
 
             this.pgMeasure.SelectedObject = null;

@@ -85,7 +85,7 @@ namespace IRToolPro.Views
             _isMoving = true;
             Task.Factory.StartNew(() =>
             {
-                _ctlx.Type = movetype == 0 ? CtlXType.CTL_X_CUR_XF_MOVE_TO : CtlXType.CTL_X_XF_MOVE;
+                _ctlx.Type = movetype == 0 ? CtlXType.CtlXType_Xf2AbsMove : CtlXType.CtlXType_XfMove;
                 _ctlx.XfMove = move;
                 return _camera.SendControlX(ref _ctlx);
             }).ContinueWith(x =>
@@ -165,7 +165,7 @@ namespace IRToolPro.Views
             _isMoving = true;
             Task.Factory.StartNew(() =>
             {
-                _ctl.Type = CtlType.CTL_ZOOM;
+                _ctl.Type = CtlType.CtlType_ZoomDelta;
                 // Steps are capped at ±1000, so the cast to short never overflows.
                 _ctl.ZoomDelta = (short)delta;
                 return _camera.SendControl(ref _ctl);

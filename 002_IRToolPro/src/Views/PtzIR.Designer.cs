@@ -59,7 +59,7 @@ namespace IRToolPro.Views
             yrh600cd_cbLightEnable.IsEnabled = false;
             yrh600cd_sliderLightBrightness.IsEnabled = false;
             _visLight.mixedLightBrightnessRegulatMode =
-                SupplementLight.RegulatMode.SupplementMixedLightBrightnessRegulatManual;
+                SupplementLight.RegulatMode.manual;
             Task.Factory.StartNew(new Func<bool>(() =>
             {
                 return _hkDevice.SetSupplementLight(_visLight);
@@ -91,7 +91,7 @@ namespace IRToolPro.Views
                 if (x.Result)
                 {
                     yrh600cd_sliderLightBrightness.Value = _visLight.whiteLightBrightness;
-                    var checkValue = _visLight.supplementLightMode == SupplementLight.SupplementMode.SupplementLightModeOn;
+                    var checkValue = _visLight.supplementLightMode == SupplementLight.SupplementMode.colorVuWhiteLight;
                     yrh600cd_cbLightEnable.IsChecked = checkValue;
                 }
 
@@ -104,8 +104,8 @@ namespace IRToolPro.Views
         {
             var isChecked = yrh600cd_cbLightEnable.IsChecked ?? false;
             _visLight.supplementLightMode = isChecked
-                ? SupplementLight.SupplementMode.SupplementLightModeOn
-                : SupplementLight.SupplementMode.SupplementLightModeOff;
+                ? SupplementLight.SupplementMode.colorVuWhiteLight
+                : SupplementLight.SupplementMode.close;
 
             yrh600cd_setVisLight();
         }
@@ -197,21 +197,21 @@ namespace IRToolPro.Views
             switch (tag)
             {
                 case "Left":
-                    _device.PtzControl(ePtzAction.Left, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveLeft, _ptzSpeed); break;
                 case "Right":
-                    _device.PtzControl(ePtzAction.Right, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveRight, _ptzSpeed); break;
                 case "Up":
-                    _device.PtzControl(ePtzAction.Up, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveUp, _ptzSpeed); break;
                 case "Down":
-                    _device.PtzControl(ePtzAction.Down, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveDown, _ptzSpeed); break;
                 case "LeftUp":
-                    _device.PtzControl(ePtzAction.LeftUp, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveLeftUp, _ptzSpeed); break;
                 case "RightUp":
-                    _device.PtzControl(ePtzAction.RightUp, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveRightUp, _ptzSpeed); break;
                 case "LeftDown":
-                    _device.PtzControl(ePtzAction.LeftDown, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveLeftDown, _ptzSpeed); break;
                 case "RightDown":
-                    _device.PtzControl(ePtzAction.RightDown, _ptzSpeed); break;
+                    _device.PtzControl(ePtzAction.MoveRightDown, _ptzSpeed); break;
             }
             e.Handled = true;
         }
@@ -222,21 +222,21 @@ namespace IRToolPro.Views
             switch (tag)
             {
                 case "Left":
-                    _device.PtzControl_Stop(ePtzAction.Left, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveLeft, _ptzSpeed); break;
                 case "Right":
-                    _device.PtzControl_Stop(ePtzAction.Right, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveRight, _ptzSpeed); break;
                 case "Up":
-                    _device.PtzControl_Stop(ePtzAction.Up, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveUp, _ptzSpeed); break;
                 case "Down":
-                    _device.PtzControl_Stop(ePtzAction.Down, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveDown, _ptzSpeed); break;
                 case "LeftUp":
-                    _device.PtzControl_Stop(ePtzAction.LeftUp, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveLeftUp, _ptzSpeed); break;
                 case "RightUp":
-                    _device.PtzControl_Stop(ePtzAction.RightUp, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveRightUp, _ptzSpeed); break;
                 case "LeftDown":
-                    _device.PtzControl_Stop(ePtzAction.LeftDown, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveLeftDown, _ptzSpeed); break;
                 case "RightDown":
-                    _device.PtzControl_Stop(ePtzAction.RightDown, _ptzSpeed); break;
+                    _device.PtzControl_Stop(ePtzAction.MoveRightDown, _ptzSpeed); break;
             }
             e.Handled = true;
         }
@@ -244,7 +244,7 @@ namespace IRToolPro.Views
 
         private void btnPresetGoto_Click(object sender, RoutedEventArgs e)
         {
-            var presetInfo = dgPreset.SelectedItem as PresetInfo;
+            var presetInfo = (sender as FrameworkElement).DataContext as PresetInfo;
             if (presetInfo == null)
                 return;
 
@@ -254,7 +254,7 @@ namespace IRToolPro.Views
         private void btnPresetSet_Click(object sender, RoutedEventArgs e)
         {
 
-            var presetInfo = dgPreset.SelectedItem as PresetInfo;
+            var presetInfo = (sender as FrameworkElement).DataContext as PresetInfo;
             if (presetInfo == null)
                 return;
 
@@ -264,7 +264,7 @@ namespace IRToolPro.Views
 
         private void btnGetPtz_Click(object sender, RoutedEventArgs e)
         {
-            _ctlx.Type = CtlXType.E_CTRL_PTZ;
+            _ctlx.Type = CtlXType.CtlXType_ExecutePtz;
             _ctlx.PtzCmd.act = 18;
             IsEnabled = false;
             Task.Factory.StartNew(new Func<int>(() =>
@@ -285,7 +285,7 @@ namespace IRToolPro.Views
 
         private void btnSetPtz_Pan_Click(object sender, RoutedEventArgs e)
         {
-            _ctlx.Type = CtlXType.E_CTRL_PTZ;
+            _ctlx.Type = CtlXType.CtlXType_ExecutePtz;
             _ctlx.PtzCmd.act = 19;
             _ctlx.PtzCmd.pan = _ptzInfo.toP;
             _ctlx.PtzCmd.tilt = -1;
@@ -302,7 +302,7 @@ namespace IRToolPro.Views
 
         private void btnSetPtz_Tilt_Click(object sender, RoutedEventArgs e)
         {
-            _ctlx.Type = CtlXType.E_CTRL_PTZ;
+            _ctlx.Type = CtlXType.CtlXType_ExecutePtz;
             _ctlx.PtzCmd.act = 19;
             _ctlx.PtzCmd.pan = -1;
             _ctlx.PtzCmd.tilt = _ptzInfo.toT;

@@ -56,46 +56,46 @@ namespace IRToolPro.Views
             switch (tag)
             {
                 case "Left":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_LEFT, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveLeft, _ptzSpeed);
                     break;
                 case "Right":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_RIGHT, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveRight, _ptzSpeed);
                     break;
                 case "Up":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_UP, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveUp, _ptzSpeed);
                     break;
                 case "Down":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_DOWN, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveDown, _ptzSpeed);
                     break;
                 case "LeftUp":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_LEFT_UP, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveLeftUp, _ptzSpeed);
                     break;
                 case "RightUp":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_RIGHT_UP, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveRightUp, _ptzSpeed);
                     break;
                 case "LeftDown":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_LEFT_DOWN, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveLeftDown, _ptzSpeed);
                     break;
                 case "RightDown":
-                    this._hkDevice.XPtzControl(ePtzAction.PARATROOPER_RIGHT_DOWN, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.MoveRightDown, _ptzSpeed);
                     break;
                 case "ZoomOut":
-                    this._hkDevice.XPtzControl(ePtzAction.ZOOM_OUT, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.ZoomOut, _ptzSpeed);
                     break;
                 case "ZoomIn":
-                    this._hkDevice.XPtzControl(ePtzAction.ZOOM_IN, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.ZoomIn, _ptzSpeed);
                     break;
                 case "FocusNear":
-                    this._hkDevice.XPtzControl(ePtzAction.FOCUS_NEAR, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.FocusNear, _ptzSpeed);
                     break;
                 case "FocusFar":
-                    this._hkDevice.XPtzControl(ePtzAction.FOCUS_FAR, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.FocusFar, _ptzSpeed);
                     break;
                 case "IrisClose":
-                    this._hkDevice.XPtzControl(ePtzAction.IRIS_CLOSE, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.IrisClose, _ptzSpeed);
                     break;
                 case "IrisOpen":
-                    this._hkDevice.XPtzControl(ePtzAction.IRIS_OPEN, _ptzSpeed);
+                    this._hkDevice.XPtzControl(ePtzAction.IrisOpen, _ptzSpeed);
                     break;
             }
             
@@ -114,46 +114,46 @@ namespace IRToolPro.Views
             switch (tag)
             {
                 case "Left":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_LEFT, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveLeft, _ptzSpeed);
                     break;
                 case "Right":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_RIGHT, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveRight, _ptzSpeed);
                     break;
                 case "Up":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_UP, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveUp, _ptzSpeed);
                     break;
                 case "Down":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_DOWN, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveDown, _ptzSpeed);
                     break;
                 case "LeftUp":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_LEFT_UP, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveLeftUp, _ptzSpeed);
                     break;
                 case "RightUp":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_RIGHT_UP, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveRightUp, _ptzSpeed);
                     break;
                 case "LeftDown":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_LEFT_DOWN, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveLeftDown, _ptzSpeed);
                     break;
                 case "RightDown":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.PARATROOPER_RIGHT_DOWN, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.MoveRightDown, _ptzSpeed);
                     break;
                 case "ZoomOut":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.ZOOM_OUT, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.ZoomOut, _ptzSpeed);
                     break;
                 case "ZoomIn":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.ZOOM_IN, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.ZoomIn, _ptzSpeed);
                     break;
                 case "FocusNear":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.FOCUS_NEAR, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.FocusNear, _ptzSpeed);
                     break;
                 case "FocusFar":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.FOCUS_FAR, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.FocusFar, _ptzSpeed);
                     break;
                 case "IrisClose":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.IRIS_CLOSE, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.IrisClose, _ptzSpeed);
                     break;
                 case "IrisOpen":
-                    this._hkDevice.XPtzControl_Stop(ePtzAction.IRIS_OPEN, _ptzSpeed);
+                    this._hkDevice.XPtzControl_Stop(ePtzAction.IrisOpen, _ptzSpeed);
                     break;
             }
 
@@ -169,17 +169,17 @@ namespace IRToolPro.Views
             var button = e.OriginalSource as System.Windows.Controls.Primitives.ToggleButton;
             var tag = button.Tag as string;
             // FanPower and HeaterPower fall through to this default, so those tags would send
-            // LIGHT_POWER_OFF. Any other tag returns without sending.
-            ePtzAction action = ePtzAction.LIGHT_POWER_OFF;
+            // SwitchLightPowerOff. Any other tag returns without sending.
+            ePtzAction action = ePtzAction.SwitchLightPowerOff;
             // IsChecked is nullable. An indeterminate state counts as off.
             var IsChecked = button.IsChecked.HasValue && button.IsChecked.Value;
             switch (tag)
             {
                 case "LightPower":
-                    action = IsChecked ? ePtzAction.LIGHT_POWER_ON : ePtzAction.LIGHT_POWER_OFF;
+                    action = IsChecked ? ePtzAction.SwitchLightPowerOn : ePtzAction.SwitchLightPowerOff;
                     break;
                 case "WiperPower":
-                    action = IsChecked ? ePtzAction.WIPER_POWER_ON : ePtzAction.WIPER_POWER_OFF;
+                    action = IsChecked ? ePtzAction.SwitchWiperPowerOn : ePtzAction.SwitchWiperPowerOff;
                     break;
                 case "FanPower":
                 case "HeaterPower":
@@ -193,24 +193,23 @@ namespace IRToolPro.Views
         }
 
         /// <summary>
-        /// Acts on the grid's selected row, not the row whose button was clicked. Clicking a row's
-        /// button normally selects that row first.
+        /// Acts on the row whose button was clicked: the button's DataContext is that row.
         /// </summary>
         private void btnPresetGoto_Click(object sender, RoutedEventArgs e)
         {
-            var ptzInfo = this.dgPreset.SelectedItem as PresetInfo;
+            var ptzInfo = (sender as FrameworkElement).DataContext as PresetInfo;
             if (ptzInfo == null) return;
 
             // The preset id travels in the speed byte. Ids above 255 wrap when cast.
-            _hkDevice.XPtzControl(ePtzAction.GOTO_PRESET, (byte)ptzInfo.PresetId);
+            _hkDevice.XPtzControl(ePtzAction.PresetGoto, (byte)ptzInfo.PresetId);
         }
 
         private void btnPresetSet_Click(object sender, RoutedEventArgs e)
         {
-            var ptzInfo = this.dgPreset.SelectedItem as PresetInfo;
+            var ptzInfo = (sender as FrameworkElement).DataContext as PresetInfo;
             if (ptzInfo == null) return;
 
-            _hkDevice.XPtzControl(ePtzAction.SET_PRESET, (byte)ptzInfo.PresetId);
+            _hkDevice.XPtzControl(ePtzAction.PresetSet, (byte)ptzInfo.PresetId);
         }
         #endregion
 
@@ -281,7 +280,7 @@ namespace IRToolPro.Views
                 _mf_lastDelta = 1;
             }
             _mf_lastFocus = tm;
-            _ctl.Type = CtlType.IRCTRL_FOCUS_DELTA;
+            _ctl.Type = CtlType.CtlType_FocusManual;
             _ctl.FocusDelta = (short)_mf_lastDelta;
             _device.SendControl(ref _ctl);
         }
@@ -310,7 +309,7 @@ namespace IRToolPro.Views
                 _mf_lastDelta = -1;
             }
             _mf_lastFocus = tm;
-            _ctl.Type = CtlType.IRCTRL_FOCUS_DELTA;
+            _ctl.Type = CtlType.CtlType_FocusManual;
             _ctl.FocusDelta = (short)_mf_lastDelta;
             _device.SendControl(ref _ctl);
         }

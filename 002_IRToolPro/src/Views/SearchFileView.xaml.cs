@@ -151,15 +151,15 @@ namespace IRToolPro.Views
             var fi = (sender as System.Windows.Controls.ListViewItem).Content as TempFileInfo;
             if (fi == null)
                 return;
-            if (fi.Filetype == (int)TempFileInfo.eFileType.FILE_NETSURE_JPG)
+            if (fi.Filetype == (int)xxxfile_type.xxxfile_type_jpg)
             {
                 FrameFileView.Instance.ShowFile(fi);
             }
-            else if (fi.Filetype == (int)TempFileInfo.eFileType.FILE_BMP)
+            else if (fi.Filetype == (int)xxxfile_type.xxxfile_type_frame)
             {
                 FrameFileView.Instance.ShowFile(fi);
             }
-            else if (fi.Filetype == (int)TempFileInfo.eFileType.WS_FILE_STREAM)
+            else if (fi.Filetype == (int)xxxfile_type.xxxfile_type_stream)
             {
                 StreamFileView.Instance.ShowFile(fi);
             }
@@ -354,17 +354,17 @@ namespace IRToolPro.Views
                     if (key.EndsWith(".jpg"))
                     {
                         tfi = TempFileInfo.Create(_ptrPlayback, key,
-                            (int)TempFileInfo.eFileType.FILE_NETSURE_JPG);
+                            (int)xxxfile_type.xxxfile_type_jpg);
                     }
                     else if (key.EndsWith(".bmp"))
                     {
                         tfi = TempFileInfo.Create(_ptrPlayback, key,
-                            (int)TempFileInfo.eFileType.FILE_BMP);
+                            (int)xxxfile_type.xxxfile_type_frame);
                     }
                     else if (key.EndsWith(".stream") || key.EndsWith(".str"))
                     {
                         tfi = TempFileInfo.Create(_ptrPlayback, key,
-                            (int)TempFileInfo.eFileType.WS_FILE_STREAM);
+                            (int)xxxfile_type.xxxfile_type_stream);
                     }
                     // Failed creations are not cached, so they are retried on every page request.
                     if (tfi != null)

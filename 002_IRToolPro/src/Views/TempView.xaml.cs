@@ -101,7 +101,7 @@ namespace IRToolPro.Views
             //
             lvChart.ItemsSource = tempCanvas._chartItemList;
             _strechControl = _clsHead._bin.StrechControl;
-            _strechControl.flags = StrechControlFlags.sc_all_and_internal;
+            _strechControl.flags = StrechControlFlags.SCF_All;
             _paletteType = _clsHead._bin.PaletteType;
             //
             _setUI();
@@ -308,7 +308,7 @@ namespace IRToolPro.Views
             ConfigMeasureView.Instance.ShowConfig(ref _dataFrameStruct, ref _mtStruct);
             if (ConfigMeasureView.Instance.IsSaved)
             {
-                ConfigMeasureView.Instance.CanvasData.StructCustom.mt.Copy(ref _mtStruct);
+                _mtStruct.Copy(ref ConfigMeasureView.Instance.CanvasData.StructCustom.mt);
                 // Write the edited struct back into the native buffer, because the upload reads
                 // from _mtPtr, not from _mtStruct.
                 Marshal.StructureToPtr(_mtStruct, _mtPtr, false);
@@ -323,7 +323,7 @@ namespace IRToolPro.Views
                 int size = ConstBufferSize;
                 // size goes in as the buffer capacity and may come back changed. The struct is
                 // read only on success.
-                int x = QuarerenSDK.Quareren_DownloadMem(p, (int)UserMem.UserMem_MeasureTemplate, _mtPtr, ref size);
+                int x = QuarerenSDK.Quareren_DownloadMem(p, (int)xxxcameramem.measure, _mtPtr, ref size);
                 if(x == 0)
                 {
                     // This assignment runs on a worker thread. The continuation on the UI thread
@@ -345,7 +345,7 @@ namespace IRToolPro.Views
             {
                 // Uploads the first 2872 bytes of the buffer. The canvas reloads the local
                 // template whether or not the upload succeeded.
-                int x = QuarerenSDK.Quareren_UploadMem(_camera.UserHandle, (int)UserMem.UserMem_MeasureTemplate, _mtPtr, 2872);
+                int x = QuarerenSDK.Quareren_UploadMem(_camera.UserHandle, (int)xxxcameramem.measure, _mtPtr, 2872);
                 return x;
             }).ContinueWith((x) =>
             {
@@ -496,7 +496,7 @@ namespace IRToolPro.Views
                 _mf_lastDelta = +1;
             }
             _mf_lastFocus = dt;
-            _ctl.Type = CtlType.CT_Focus;
+            _ctl.Type = CtlType.CtlType_FocusManual;
             _ctl.FocusDelta = (short)_mf_lastDelta;
             _camera.SendControl(ref _ctl);
         }
@@ -520,7 +520,7 @@ namespace IRToolPro.Views
                 _mf_lastDelta = -1;
             }
             _mf_lastFocus = dt;
-            _ctl.Type = CtlType.CT_Focus;
+            _ctl.Type = CtlType.CtlType_FocusManual;
             _ctl.FocusDelta = (short)_mf_lastDelta;
             _camera.SendControl(ref _ctl);
         }
@@ -528,7 +528,7 @@ namespace IRToolPro.Views
         {
             int w = _camera.TempWidth;
             int h = _camera.TempHeight;
-            _ctlx.Type = CtlXType.CT_IRT_FocusRect;
+            _ctlx.Type = CtlXType.CtlXType_AutoFocus;
             // The autofocus area is the central half of the image on each axis. Example: width 384
             // gives x from 96 to 288.
             _ctlx.FocusRect.xmin = (UInt16)(w / 4);
@@ -582,7 +582,7 @@ namespace IRToolPro.Views
             }
             int gearLevel = code.Data;
             //
-            _ctlx.Type = CtlXType.CT_IRT_GearLevel;
+            _ctlx.Type = CtlXType.CtlXType_SetGear;
             _ctlx.GearLevel = gearLevel;
             _camera.SendControlX(ref _ctlx);
         }
@@ -592,7 +592,7 @@ namespace IRToolPro.Views
             // Detach the handler while the list and index are reset, so filling the combo box does
             // not send a gear command back to the camera.
             cmbGearLevel.SelectionChanged -= cmbGearLevel_SelectionChanged;
-            cmbGearLevel.ItemsSource = GearSceneInfo.GetInfos(_camera.SoftwareId, out supported);
+            cmbGearLevel.ItemsSource = GearSceneInfo.GetInfos(_camera.SoftwareId, ref supported);
             cmbGearLevel.SelectedIndex = _camera.GearLevel;
             cmbGearLevel.SelectionChanged += cmbGearLevel_SelectionChanged;
             // Gear selection is enabled only when the camera's software id reports gear support

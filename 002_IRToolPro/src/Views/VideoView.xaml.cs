@@ -1,7 +1,6 @@
 using IRToolPro.BusiDef;
 using IRToolPro.ConfigDef;
 using IRToolPro.CoreDef;
-using IRToolPro.CustomControls;
 using IRToolPro.VideoCanvasDef;
 using MVVM;
 using System;
@@ -11,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using WpfSDK;
+using SDKDef = WpfSDK.SDKDef;
 
 namespace IRToolPro.Views
 {
@@ -354,7 +354,7 @@ namespace IRToolPro.Views
 			// the preview handle is negative.
 			if (_camera.PreviewHandle >= 0)
 			{
-				videoCanvas.UpdateData(ref dt, ref dataFrame, fEnabledCross: true);
+				videoCanvas.UpdateData(ref dt, ref dataFrame, updateChart: true);
 				UpdateDebug(ref dt, ref dataFrame);
 				_busiManager.UpdateState(dt, videoCanvas.IsAlarmed, this);
 			}
@@ -381,7 +381,7 @@ namespace IRToolPro.Views
 				_mf_lastDelta = 1;
 			}
 			_mf_lastFocus = now;
-			_ctl.Type = SDKDef.CtlType.ManualFocus;
+			_ctl.Type = SDKDef.CtlType.CtlType_FocusManual;
 			// The delta never leaves -1000..1000, so the cast to short cannot overflow.
 			_ctl.FocusDelta = (short)_mf_lastDelta;
 			_camera.SendControl(ref _ctl);
@@ -408,7 +408,7 @@ namespace IRToolPro.Views
 				_mf_lastDelta = -1;
 			}
 			_mf_lastFocus = now;
-			_ctl.Type = SDKDef.CtlType.ManualFocus;
+			_ctl.Type = SDKDef.CtlType.CtlType_FocusManual;
 			_ctl.FocusDelta = (short)_mf_lastDelta;
 			_camera.SendControl(ref _ctl);
 		}
@@ -417,7 +417,7 @@ namespace IRToolPro.Views
 		{
 			int width = _camera.TempWidth;
 			int height = _camera.TempHeight;
-			_ctlx.Type = SDKDef.CtlXType.AutoFocus;
+			_ctlx.Type = SDKDef.CtlXType.CtlXType_AutoFocus;
 			// Auto-focus uses the centre half of the temperature frame; for 384x288 that is x
 			// 96..288, y 72..216.
 			_ctlx.FocusRect.xmin = (ushort)(width / 4);
@@ -461,7 +461,7 @@ namespace IRToolPro.Views
 			if (gsi != null)
 			{
 				int data = gsi.Data;
-				_ctlx.Type = SDKDef.CtlXType.GearLevel;
+				_ctlx.Type = SDKDef.CtlXType.CtlXType_SetGear;
 				_ctlx.GearLevel = data;
 				_camera.SendControlX(ref _ctlx);
 			}
@@ -473,7 +473,7 @@ namespace IRToolPro.Views
 			// The handler is detached while the items and index are reset, so restoring the
 			// camera's current level does not send a GearLevel control back to it.
 			cmbGearLevel.SelectionChanged -= cmbGearLevel_SelectionChanged;
-			cmbGearLevel.ItemsSource = GearSceneInfo.GetInfos(_camera.SoftwareId, out supported);
+			cmbGearLevel.ItemsSource = GearSceneInfo.GetInfos(_camera.SoftwareId, ref supported);
 			cmbGearLevel.SelectedIndex = _camera.GearLevel;
 			cmbGearLevel.SelectionChanged += cmbGearLevel_SelectionChanged;
 			cmbGearLevel.IsEnabled = supported && _isPlaying;

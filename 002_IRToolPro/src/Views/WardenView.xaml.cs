@@ -10,7 +10,6 @@ using WpfSDK.BasicViews;
 using IRToolPro.BusiDef;
 using System.Windows.Threading;
 using System.Collections.Concurrent;
-using IRToolPro.CoreDef.YUVdef;
 using MVVM;
 
 namespace IRToolPro.Views
@@ -117,7 +116,7 @@ namespace IRToolPro.Views
             _strechControl = _clsHead._bin.StrechControl;
             // This overwrites whatever flags were loaded from config, so every stretch stage
             // starts enabled regardless of the saved setting.
-            _strechControl.flags = WpfSDK.SDKDef.StrechControlFlags.STRECH_FLAG_BASIC | WpfSDK.SDKDef.StrechControlFlags.STRECH_FLAG_GAMMA | WpfSDK.SDKDef.StrechControlFlags.STRECH_FLAG_BRIGHTNESS | WpfSDK.SDKDef.StrechControlFlags.STRECH_FLAG_CONTRAST | WpfSDK.SDKDef.StrechControlFlags.STRECH_FLAG_BOTH;  // 先把所有算法都打开
+            _strechControl.flags = WpfSDK.SDKDef.StrechControlFlags.SCF_All;  // 先把所有算法都打开
             _paletteType = _clsHead._bin.PaletteType;
 
             _setUI();
@@ -167,12 +166,12 @@ namespace IRToolPro.Views
         /// </summary>
         private void btnPlay_Click(object sender, RoutedEventArgs e)
         {
-            // While playing, this button toggles pause rather than starting again; the return code
-            // of PausePreview is not checked, so the UI flips even if the device did not.
+            // While playing, this button toggles pause rather than starting again; the UI flips
+            // even if the device did not.
             if (_isPlaying)
             {
                 _isPaused = !_isPaused;
-                int r = _device.PausePreview(_isPaused ? 1 : 0);
+                _device.PausePreview(_isPaused ? 1 : 0);
                 btnPlay.IsChecked = _isPlaying && !_isPaused;
                 return;
             }
@@ -245,7 +244,7 @@ namespace IRToolPro.Views
         {
             // Only the Type field is set; other fields of _ctl keep whatever values they held from
             // earlier calls.
-            _ctl.Type = WpfSDK.SDKDef.CtlType.CTL_SHUTTER;
+            _ctl.Type = WpfSDK.SDKDef.CtlType.CtlType_ManualFFC;
             _device.SendControl(ref _ctl);
         }
 

@@ -30,7 +30,7 @@ namespace IRToolPro.WardenCanvasDef
             canvas._visualList.Add(this);
 
             _mo = xxxmeasure.Create();
-            _mo.measuretype = xxxmeasuretype.measure_point;
+            _mo.measuretype = xxxmeasuretype.point;
             // The measure is a single point, and this sets its third xydata value to 1.
             _mo.xydata[2] = 1;
         }

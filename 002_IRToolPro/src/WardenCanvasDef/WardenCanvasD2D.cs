@@ -506,7 +506,7 @@ namespace IRToolPro.WardenCanvasDef
         {
             xxxmeasuretype type = mo.measuretype;
 
-            if (type == xxxmeasuretype.MTYPE_POINT)
+            if (type == xxxmeasuretype.point)
             {
                 double x, y;
                 x = mo.xydata[0];
@@ -563,8 +563,8 @@ namespace IRToolPro.WardenCanvasDef
                 fig.Segments.Add(new LineSegment(__tmpPoint2, true));
                 pg.Figures.Add(fig);
             }
-            else if (type == xxxmeasuretype.MTYPE_LINE
-                || type == xxxmeasuretype.MTYPE_RECT)
+            else if (type == xxxmeasuretype.polyline
+                || type == xxxmeasuretype.polygon)
             {
                 ushort[] xyArray = mo.xydata;
                 int p = mo.points;
@@ -586,7 +586,7 @@ namespace IRToolPro.WardenCanvasDef
                 pg.Clear();
 
                 PathFigure fig = new PathFigure();
-                if (type == xxxmeasuretype.MTYPE_RECT)
+                if (type == xxxmeasuretype.polygon)
                 {
                     // Rectangles close back to the first vertex, while lines stay open.
                     fig.IsClosed = true;
@@ -807,7 +807,7 @@ namespace IRToolPro.WardenCanvasDef
             // every Draw, or these refer to the previous frame or to null.
             Pen pen = CanvasStatic.PenLimeGreen;
             xxxmeasureflags flags = mo.measureflags;
-            if (flags.HasFlag(xxxmeasureflags.MFLAGS_MAXIMUMTRACKING))
+            if (flags.HasFlag(xxxmeasureflags.track_max))
             {
                 // 测温点跟踪最高温. 
                 _canvasD2D.T2D(mr.maxX, mr.maxY, ref __tmpPoint1);
@@ -819,7 +819,7 @@ namespace IRToolPro.WardenCanvasDef
                 CanvasStatic.DrawTrackText(dc, _ftMax, ref __tmpPoint1, ref _canvasD2D.irRectImage);
             }
 
-            if (flags.HasFlag(xxxmeasureflags.MFLAGS_MINIMUMTRACKING))
+            if (flags.HasFlag(xxxmeasureflags.track_min))
             {
                 // 测温点跟踪最低温. 
                 _canvasD2D.T2D(mr.minX, mr.minY, ref __tmpPoint1);
@@ -847,7 +847,7 @@ namespace IRToolPro.WardenCanvasDef
             Pen pen;
             xxxmeasuretype type = mo.measuretype;
 
-            if (type == xxxmeasuretype.MTYPE_POINT)
+            if (type == xxxmeasuretype.point)
             {
                 pen = CanvasStatic.PenLimeGreen;
             }
@@ -862,16 +862,16 @@ namespace IRToolPro.WardenCanvasDef
             xxxmeasureflags flags = mo.measureflags;
 
             // Point measures have no tracking markers, because their cross already marks the spot.
-            if (type != xxxmeasuretype.MTYPE_POINT)
+            if (type != xxxmeasuretype.point)
             {
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_MAXIMUMTRACKING))
+                if (flags.HasFlag(xxxmeasureflags.track_max))
                 {
                     // 测温点跟踪最高温. 
                     _canvasD2D.T2D(mr.maxX, mr.maxY, ref __tmpPoint1);
                     CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
                 }
 
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_MINIMUMTRACKING))
+                if (flags.HasFlag(xxxmeasureflags.track_min))
                 {
                     // 测温点跟踪最低温. 
                     _canvasD2D.T2D(mr.minX, mr.minY, ref __tmpPoint1);
@@ -883,26 +883,26 @@ namespace IRToolPro.WardenCanvasDef
             string cs = string.Format("M{0}", mo.id);
             // Point labels show only the average. Line and area labels add a line for each reading
             // flag that is set.
-            if (mo.measuretype == xxxmeasuretype.MTYPE_POINT)
+            if (mo.measuretype == xxxmeasuretype.point)
             {
                 cs += string.Format(": {0:F1}",
                         mr.avg);
             }
             else
             {
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_MAXIMUMSHOW))
+                if (flags.HasFlag(xxxmeasureflags.plot_max))
                 {
                     cs += string.Format("\r\nMax: {0:F1}",
                         mr.max);
                 }
 
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_AVERAGESHOW))
+                if (flags.HasFlag(xxxmeasureflags.plot_avg))
                 {
                     cs += string.Format("\r\nAvg: {0:F1}",
                         mr.avg);
                 }
 
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_MINIMUMSHOW))
+                if (flags.HasFlag(xxxmeasureflags.plot_min))
                 {
                     cs += string.Format("\r\nMin: {0:F1}",
                         mr.min);
@@ -931,17 +931,17 @@ namespace IRToolPro.WardenCanvasDef
             double dy = ft.Height;
             // The text position picks the quadrant around the anchor: left-above, left-below,
             // right-above, or right-below by default. Each is offset 4 units from the anchor.
-            if (xxxtextpos.ROWS2COLUMNS3 == textpos)
+            if (xxxtextpos.LeftTop == textpos)
             {
                 x = textPos.X - dx - ConstTrack_TextDx;
                 y = textPos.Y - dy - ConstTrack_TextDy;
             }
-            else if (xxxtextpos.ROWS2COLUMNS1 == textpos)
+            else if (xxxtextpos.LeftBottom == textpos)
             {
                 x = textPos.X - dx - ConstTrack_TextDx;
                 y = textPos.Y + ConstTrack_TextDy;
             }
-            else if (xxxtextpos.ROWS1COLUMNS3 == textpos)
+            else if (xxxtextpos.RightTop == textpos)
             {
                 x = textPos.X + ConstTrack_TextDx;
                 y = textPos.Y - dy - ConstTrack_TextDy;
@@ -979,7 +979,7 @@ namespace IRToolPro.WardenCanvasDef
             // 绘制轨迹点.
             xxxmeasuretype type = mo.measuretype;
 
-            Pen pen = type == xxxmeasuretype.MTYPE_POINT
+            Pen pen = type == xxxmeasuretype.point
                 ? CanvasStatic.PenLimeGreen
                 : CanvasStatic.PenLimeGreenDash;
             dc.DrawGeometry(null, pen, pg);
@@ -988,16 +988,16 @@ namespace IRToolPro.WardenCanvasDef
             pen = CanvasStatic.PenLimeGreen;
             xxxmeasureflags flags = mo.measureflags;
             string s;
-            if (type != xxxmeasuretype.MTYPE_POINT)
+            if (type != xxxmeasuretype.point)
             {
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_MAXIMUMTRACKING))
+                if (flags.HasFlag(xxxmeasureflags.track_max))
                 {
                     // 测温点跟踪最高温. 
                     _canvasD2D.T2D(mr.maxX, mr.maxY, ref __tmpPoint1);
                     CanvasStatic.DrawTrack(dc, __tmpPoint1, pen);
                 }
 
-                if (flags.HasFlag(xxxmeasureflags.MFLAGS_MINIMUMTRACKING))
+                if (flags.HasFlag(xxxmeasureflags.track_min))
                 {
                     // 测温点跟踪最低温. 
                     _canvasD2D.T2D(mr.minX, mr.minY, ref __tmpPoint1);

@@ -6,6 +6,7 @@ namespace IRToolPro.WardenCanvasDef {
     /// </summary>
     [Flags]
     enum WardenCanvasFlags {
+        none=0,
         irInited=0x01,
         visInited=0x02
     }
