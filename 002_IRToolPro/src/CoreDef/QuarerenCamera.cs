@@ -213,7 +213,7 @@ namespace IRToolPro.CoreDef
             int ret;
             // JPEG is saved as one IR frame through the login handle, not the preview handle; the
             // other types start a recording on the preview.
-            if (4 == filetype)
+            if ((int)xxxmediafile.jpgx == filetype)
             {
                 ret = QuarerenSDK.Quareren_SaveFrame(_userHandle, filename, 1);
             }
