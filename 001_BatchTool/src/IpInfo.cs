@@ -24,11 +24,11 @@ namespace BatchTool
         {
             Type t = typeof(IpInfo);
             Dictionary<string, Attribute[]> dict = new Dictionary<string, Attribute[]>();
-            string[] properties = new string[] { "UseStaticIp", "StaticIp", "SubnetMask", "Gateway", "Dns", "Dns2", "UseSameIp" };
+            string[] properties = new string[] { "UseStaticIp", "StaticIp", "SubnetMask", "Gateway", "MacAddr", "Dns", "Dns2", "UseSameIp" };
             string[] displayNames = new string[properties.Length];
             LanguageManager.GetValues(properties, displayNames);
             // Index i becomes the PropertyOrder, so the order of the array is the order on screen.
-            for (int i = 0; i <= 6; i++)
+            for (int i = 0; i <= 7; i++)
             {
                 string p = properties[i];
                 string d = displayNames[i];

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace WpfSDK.SDKDef
 {
 	/// <summary>
-	/// Network settings of a camera; addresses are IPv4 in host order (see QuarerenUtil.uint2str).
+	/// Network settings of a camera; addresses are IPv4 with the first octet in the low byte (see QuarerenUtil.uint2str).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential)]
 	public struct CameraNetworkInfo

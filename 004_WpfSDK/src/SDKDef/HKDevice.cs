@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Xml;
 using System.Xml.Serialization;
 using WpfSDK.HKDef;
 
@@ -192,7 +193,8 @@ namespace WpfSDK.SDKDef
         public bool SetSupplementLight(SupplementLight light)
         {
             StringBuilder sb = new StringBuilder();
-            using (StringWriter writer = new StringWriter(sb))
+            // No declaration: the text is sent as UTF-8, not the UTF-16 a StringWriter declares.
+            using (XmlWriter writer = XmlWriter.Create(sb, new XmlWriterSettings { OmitXmlDeclaration = true }))
             {
                 new XmlSerializer(typeof(SupplementLight)).Serialize(writer, light);
             }
