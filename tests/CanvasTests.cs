@@ -22,24 +22,31 @@ public class CanvasTests
     }
 
     [Fact]
-    public void TemplateSurvivesTheNativeBlock()
+    public void CustomBlockFromCreateKeepsItsTemplateThroughReadCustom()
     {
-        var mt = MeasureTemplate.Create();
-        mt.Head.LMOFlags = 0x8001;
-        mt.LMOArray[15] = Measure(xxxmeasuretype.polygon, 3, 1, 2, 3, 4, 5, 6);
-        mt.LMOArray[15].xydata[63] = 99;
-        mt.ShieldArray[7].xydata[7] = 7;
-        IntPtr ptr = Marshal.AllocHGlobal(2872);
+        var custom = ptc_custom.Create();
+        custom.palette = 3;
+        custom.mt.Head.LMOFlags = 0x8001;
+        custom.mt.LMOArray[15] = Measure(xxxmeasuretype.polygon, 3, 1, 2, 3, 4, 5, 6);
+        custom.mt.LMOArray[15].xydata[63] = 99;
+        custom.mt.ShieldArray[7].xydata[7] = 7;
+        var data = new WpfSDK.TempCanvasDef.TempCanvasData { PtrCustom = Marshal.AllocHGlobal(16384) };
         try
         {
-            Marshal.StructureToPtr(mt, ptr, false);
-            var back = (MeasureTemplate)Marshal.PtrToStructure(ptr, typeof(MeasureTemplate));
-            Assert.Equal(0x8001, back.Head.LMOFlags);
-            Assert.Equal(xxxmeasuretype.polygon, back.LMOArray[15].measuretype);
-            Assert.Equal(99, back.LMOArray[15].xydata[63]);
-            Assert.Equal(7, back.ShieldArray[7].xydata[7]);
+            // Mono cannot marshal the 16384-byte block whole, so it is written field by field.
+            Marshal.WriteInt32(data.PtrCustom, custom.version);
+            Marshal.WriteInt32(data.PtrCustom, 4, custom.palette);
+            int mtOffset = Marshal.OffsetOf(typeof(ptc_custom), "mt").ToInt32();
+            Marshal.StructureToPtr(custom.mt, data.PtrCustom + mtOffset, false);
+            data.ReadCustom();
+            var back = data.StructCustom;
+            Assert.Equal(3, back.palette);
+            Assert.Equal(0x8001, back.mt.Head.LMOFlags);
+            Assert.Equal(xxxmeasuretype.polygon, back.mt.LMOArray[15].measuretype);
+            Assert.Equal(99, back.mt.LMOArray[15].xydata[63]);
+            Assert.Equal(7, back.mt.ShieldArray[7].xydata[7]);
         }
-        finally { Marshal.FreeHGlobal(ptr); }
+        finally { Marshal.FreeHGlobal(data.PtrCustom); }
     }
 
     [Theory]

@@ -917,8 +917,8 @@ namespace IRToolPro.CoreDef
         }
 
         /// <summary>
-        /// Starts both streams, infrared first. The smaller of the two results is returned, so 0
-        /// only when neither failed with a negative code.
+        /// Starts both streams, infrared first. The larger of the two results is returned, so 0
+        /// when either stream started.
         /// </summary>
         public int StartPreview(ClsDevice clsDevice, DEL_FrameRecved irFrameRecved, DEL_FrameRecved visFrameRecved)
         {
@@ -927,7 +927,7 @@ namespace IRToolPro.CoreDef
             ret = startPreview(clsDevice);
             _visFrameRecved = visFrameRecved;
             tmp = visStartPreview(clsDevice);
-            return ret < tmp ? ret : tmp;
+            return ret < tmp ? tmp : ret;
         }
 
         public void StopPreview()

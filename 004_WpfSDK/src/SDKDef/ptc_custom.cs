@@ -16,6 +16,7 @@ namespace WpfSDK.SDKDef
         public static ptc_custom Create()
         {
             var custom = new ptc_custom();
+            custom.version = 20191204;
             custom.mt = MeasureTemplate.Create();
             return custom;
         }
