@@ -164,14 +164,16 @@ namespace BatchTool
 				return;
 			}
 			this.btnConfig.IsEnabled = false;
-			// Login info and basic info are fields; the login call fills them and the dialog
-			// receives basic info by ref.
-			_loginInfo.CameraAddr = dt.Ip;
-			_loginInfo.Username = "";
-			_loginInfo.Password = "";
+			// Login info and basic info are per-click copies; the login call fills them and the
+			// dialog receives basic info by ref.
+			var loginInfo = _loginInfo;
+			var basicInfo = _basicInfo;
+			loginInfo.CameraAddr = dt.Ip;
+			loginInfo.Username = "";
+			loginInfo.Password = "";
 			Task.Factory.StartNew(() =>
 			{
-				var handle = QuarerenSDK.Quareren_Login(ref _loginInfo, ref _basicInfo);
+				var handle = QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
 				return handle;
 			}).ContinueWith(x =>
 			{
@@ -181,7 +183,7 @@ namespace BatchTool
 				// and nothing opens.
 				if (0 <= handle)
 				{
-					WpfSDK.BasicViews.RemoteConfigView.Instance.ShowConfig(handle, ref _basicInfo);
+					WpfSDK.BasicViews.RemoteConfigView.Instance.ShowConfig(handle, ref basicInfo);
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
@@ -194,12 +196,14 @@ namespace BatchTool
 				return;
 			}
 			this.btnMainten.IsEnabled = false;
-			_loginInfo.CameraAddr = dt.Ip;
-			_loginInfo.Username = "";
-			_loginInfo.Password = "";
+			var loginInfo = _loginInfo;
+			var basicInfo = _basicInfo;
+			loginInfo.CameraAddr = dt.Ip;
+			loginInfo.Username = "";
+			loginInfo.Password = "";
 			Task.Factory.StartNew(() =>
 			{
-				var handle = QuarerenSDK.Quareren_Login(ref _loginInfo, ref _basicInfo);
+				var handle = QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
 				return handle;
 			}).ContinueWith(x =>
 			{
@@ -207,7 +211,7 @@ namespace BatchTool
 				this.btnMainten.IsEnabled = true;
 				if (0 <= handle)
 				{
-					WpfSDK.BasicViews.RemoteDebugView.Instance.ShowDebug(handle, ref _basicInfo);
+					WpfSDK.BasicViews.RemoteDebugView.Instance.ShowDebug(handle, ref basicInfo);
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
@@ -220,12 +224,14 @@ namespace BatchTool
 				return;
 			}
 			this.btnHWCameraConfig.IsEnabled = false;
-			_loginInfo.CameraAddr = dt.Ip;
-			_loginInfo.Username = "";
-			_loginInfo.Password = "";
+			var loginInfo = _loginInfo;
+			var basicInfo = _basicInfo;
+			loginInfo.CameraAddr = dt.Ip;
+			loginInfo.Username = "";
+			loginInfo.Password = "";
 			Task.Factory.StartNew(() =>
 			{
-				var handle = QuarerenSDK.Quareren_Login(ref _loginInfo, ref _basicInfo);
+				var handle = QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
 				return handle;
 			}).ContinueWith(x =>
 			{
@@ -234,7 +240,7 @@ namespace BatchTool
 				if (0 <= handle)
 				{
 					ViewDef.HWCameraConfigView.Instance.Owner = this;
-					ViewDef.HWCameraConfigView.Instance.ShowConfig(handle, ref _basicInfo);
+					ViewDef.HWCameraConfigView.Instance.ShowConfig(handle, ref basicInfo);
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
