@@ -45,7 +45,8 @@ namespace BatchTool
 		private static void Guard()
 		{
 			System.Diagnostics.Process[] allProcesses = System.Diagnostics.Process.GetProcesses();
-			var list = allProcesses.Where(x => x.MainWindowTitle.StartsWith($"{Loc.AppName}")).ToArray();
+			var currentName = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
+			var list = allProcesses.Where(x => x.ProcessName == currentName && x.MainWindowTitle.StartsWith($"{Loc.AppName}")).ToArray();
 			var currentCpUid = System.Diagnostics.Process.GetCurrentProcess().Id;
 			var count = 0;
 			for (var i = 0; i < list.Length; i++)
@@ -53,7 +54,15 @@ namespace BatchTool
 				var dt = list[i];
 				if (dt.Id != currentCpUid)
 				{
-					dt.Kill();
+					try
+					{
+						dt.Kill();
+					}
+					catch (Exception ex)
+					{
+						LogUtil.Error(ex.Message);
+						continue;
+					}
 					// A short pause follows each kill before the next one.
 					Thread.Sleep(100);
 					count++;
