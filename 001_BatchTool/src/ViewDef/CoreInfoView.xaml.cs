@@ -57,6 +57,10 @@ namespace BatchTool.ViewDef
 				}
 			}).ContinueWith(x =>
 			{
+				if (x.IsFaulted)
+				{
+					System.Windows.MessageBox.Show(x.Exception.GetBaseException().Message);
+				}
 				btnChangeCore.IsEnabled = true;
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}

@@ -76,7 +76,14 @@ namespace BatchTool.ViewDef
                     Thread.Sleep(500);
                     CameraUtil.StoreFactory(i);
                 }
-            }).ContinueWith(x => { grid.IsEnabled = true; }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(x =>
+            {
+                if (x.IsFaulted)
+                {
+                    MessageBox.Show(x.Exception.GetBaseException().Message);
+                }
+                grid.IsEnabled = true;
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void btnUploadBin_Click(object sender, RoutedEventArgs e)
@@ -105,7 +112,14 @@ namespace BatchTool.ViewDef
                 {
                     CameraUtil.UploadFile_Bin(i, fn);
                 }
-            }).ContinueWith(x => { grid.IsEnabled = true; }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(x =>
+            {
+                if (x.IsFaulted)
+                {
+                    MessageBox.Show(x.Exception.GetBaseException().Message);
+                }
+                grid.IsEnabled = true;
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -136,7 +150,14 @@ namespace BatchTool.ViewDef
                 {
                     CameraUtil.UploadFile_XXX(i, dir, ft);
                 }
-            }).ContinueWith(x => { grid.IsEnabled = true; }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(x =>
+            {
+                if (x.IsFaulted)
+                {
+                    MessageBox.Show(x.Exception.GetBaseException().Message);
+                }
+                grid.IsEnabled = true;
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
 

@@ -55,7 +55,15 @@ namespace BatchTool.ViewDef
                 {
                     job(items[i], i);
                 }
-            }).ContinueWith(x => { grid.IsEnabled = true; done?.Invoke(); }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(x =>
+            {
+                if (x.IsFaulted)
+                {
+                    MessageBox.Show(x.Exception.GetBaseException().Message);
+                }
+                grid.IsEnabled = true;
+                done?.Invoke();
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
