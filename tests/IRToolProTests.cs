@@ -51,4 +51,18 @@ public class IRToolProTests
         bm.UpdateState(T0.AddSeconds(7), true, view);
         Assert.Equal(new[] { T0, T0.AddSeconds(7) }, view.Saved);
     }
+
+    [Fact]
+    public void DeviceRecordLoadsItsWholeCropWhateverTheOldCorners()
+    {
+        var device = new IRToolPro.ConfigDef.ClsDevice();
+        var bin = new IRToolPro.ConfigDef.BinDevice();
+        bin.Reset();
+        bin.VIS_CropX1 = 800; bin.VIS_CropY1 = 100;
+        device.ChangeTo(ref bin);
+        // The new near corners lie at or beyond the old far corners.
+        bin.VIS_CropX0 = 900; bin.VIS_CropX1 = 1000; bin.VIS_CropY0 = 200; bin.VIS_CropY1 = 300;
+        device.ChangeTo(ref bin);
+        Assert.Equal(new short[] { 900, 200, 1000, 300 }, new[] { device.VIS_CropX0, device.VIS_CropY0, device.VIS_CropX1, device.VIS_CropY1 });
+    }
 }

@@ -302,12 +302,28 @@ namespace IRToolPro.ConfigDef
             this.VIS_RtspSuffix = bin.VIS_RtspSuffix;
 
             // The crops are set one at a time and each is checked against the current other
-            // corner, so a record whose new X0 is not below the old X1 can be partly refused. For
+            // corner, so the far corner is set first when the new near corner is not below it. For
             // example, from 720..1360, a new 800..900 gives X0=800, then X1=900.
-            this.VIS_CropX0 = bin.VIS_CropX0;
-            this.VIS_CropY0 = bin.VIS_CropY0;
-            this.VIS_CropX1 = bin.VIS_CropX1;
-            this.VIS_CropY1 = bin.VIS_CropY1;
+            if (bin.VIS_CropX0 < this._bin.VIS_CropX1)
+            {
+                this.VIS_CropX0 = bin.VIS_CropX0;
+                this.VIS_CropX1 = bin.VIS_CropX1;
+            }
+            else
+            {
+                this.VIS_CropX1 = bin.VIS_CropX1;
+                this.VIS_CropX0 = bin.VIS_CropX0;
+            }
+            if (bin.VIS_CropY0 < this._bin.VIS_CropY1)
+            {
+                this.VIS_CropY0 = bin.VIS_CropY0;
+                this.VIS_CropY1 = bin.VIS_CropY1;
+            }
+            else
+            {
+                this.VIS_CropY1 = bin.VIS_CropY1;
+                this.VIS_CropY0 = bin.VIS_CropY0;
+            }
         }
 
         /// <summary>
