@@ -257,12 +257,11 @@ namespace IRToolPro.ConfigDef
             {
                 byte[] buf = Encoding.Unicode.GetBytes(dirs[i]);
                 int nSize = buf.Length;
-                // Caps the copy at 255 bytes so the zeroed last byte remains in the slot. A path
-                // longer than 127 UTF-16 chars is cut off, and an odd byte count can split the
-                // final character.
-                if (nSize >= ConstDir_SizePerDir)
+                // Caps the copy at 254 bytes so the zeroed last two bytes remain in the slot as a
+                // UTF-16 terminator. A path longer than 127 UTF-16 chars is cut off.
+                if (nSize >= ConstDir_SizePerDir - 1)
                 {
-                    nSize = (ConstDir_SizePerDir - 1);
+                    nSize = (ConstDir_SizePerDir - 2);
                 }
                 Marshal.Copy(buf, 0, ptrCurr, nSize);
                 ptrCurr += ConstDir_SizePerDir;
