@@ -133,6 +133,7 @@ namespace IRToolPro.CoreDef
         }
 
         QuarerenStreamFlags _flags;
+        readonly object _flagsLock = new object();
         WpfSDK.SDKDef.TempFrameFile _tff;
         internal
         WpfSDK.SDKDef.frame_file_header _ffh;
@@ -203,7 +204,10 @@ namespace IRToolPro.CoreDef
                         // The seek target is taken in and the flag cleared before reading, so a
                         // later SetCur during the read is kept for the next pass.
                         _streamFrameIndex = _streamFrameIndex2;
-                        _flags &= ~QuarerenStreamFlags.SeekStream;
+                        lock (_flagsLock)
+                        {
+                            _flags &= ~QuarerenStreamFlags.SeekStream;
+                        }
                     }
                     ret = WpfSDK.SDKDef.QuarerenPlayback.QuarerenPlayback_ReadFrame(
                         _ptrPlayback, _streamFrameIndex, ref _dataFrame);
@@ -318,7 +322,10 @@ namespace IRToolPro.CoreDef
             {
                 return;
             }
-            _flags = QuarerenStreamFlags.PreLoaded;
+            lock (_flagsLock)
+            {
+                _flags = QuarerenStreamFlags.PreLoaded;
+            }
             _thdPlay.Join();
         }
 
@@ -378,7 +385,10 @@ namespace IRToolPro.CoreDef
                 return;
             }
             _streamFrameIndex2 = frameIndex;
-            _flags |= QuarerenStreamFlags.SeekStream;
+            lock (_flagsLock)
+            {
+                _flags |= QuarerenStreamFlags.SeekStream;
+            }
         }
 
         /// <summary>
@@ -390,13 +400,16 @@ namespace IRToolPro.CoreDef
             {
                 return;
             }
-            if (1 == pause)
+            lock (_flagsLock)
             {
-                _flags |= QuarerenStreamFlags.Paused;
-            }
-            else
-            {
-                _flags &= ~QuarerenStreamFlags.Paused;
+                if (1 == pause)
+                {
+                    _flags |= QuarerenStreamFlags.Paused;
+                }
+                else
+                {
+                    _flags &= ~QuarerenStreamFlags.Paused;
+                }
             }
         }
     }
@@ -825,7 +838,7 @@ namespace IRToolPro.CoreDef
 
             // Default URL is user, password and host followed by the device's suffix; the known
             // formats below replace it.
-            string rtspFormat = @"rtsp://{0}:{1}@{2}" + clsDevice.VIS_RtspSuffix;
+            string rtspFormat = @"rtsp://{0}:{1}@{2}" + (clsDevice.VIS_RtspSuffix ?? "").Replace("{", "{{").Replace("}", "}}");
 
             switch (clsDevice.VIS_RtspFormat)
             {
@@ -846,8 +859,6 @@ namespace IRToolPro.CoreDef
                     break;
             }
 
-            // A format error is only logged, and the preview is still started with the previous
-            // URL.
             try
             {
                 _visRtspInfo.TransMode = (byte)clsDevice.VIS_RtspTrans;
