@@ -168,8 +168,9 @@ namespace IRToolPro.CoreDef
                 }
             }
             // Reached when reading fix info or starting preview fails; it undoes the login.
-            // _userHandle keeps its old value here.
+            // _userHandle is reset to -1 here.
             QuarerenSDK.Quareren_Logout(_userHandle);
+            _userHandle = -1;
             return ret;
         }
         /// <summary>停止预览</summary>
