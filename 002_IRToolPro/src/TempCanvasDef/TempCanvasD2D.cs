@@ -361,7 +361,7 @@ namespace IRToolPro.TempCanvasDef
             {
                 x2 = RectImage.Right;
             }
-            x = Convert.ToUInt16(x2 / ScaleX);
+            x = Convert.ToUInt16(Math.Min(x2 / ScaleX, DataXMax));
 
             // range check
             if (y2 < 0)
@@ -372,7 +372,7 @@ namespace IRToolPro.TempCanvasDef
             {
                 y2 = RectImage.Bottom;
             }
-            y = Convert.ToUInt16(y2 / ScaleY);
+            y = Convert.ToUInt16(Math.Min(y2 / ScaleY, DataYMax));
 
         }
         public void D2T(ref ushort x, ref Double x2)
@@ -399,7 +399,7 @@ namespace IRToolPro.TempCanvasDef
             {
                 p.X = RectImage.Right;
             }
-            x = Convert.ToUInt16(p.X / ScaleX);
+            x = Convert.ToUInt16(Math.Min(p.X / ScaleX, DataXMax));
 
             // range check
             if (p.Y < 0)
@@ -410,7 +410,7 @@ namespace IRToolPro.TempCanvasDef
             {
                 p.Y = RectImage.Bottom;
             }
-            y = Convert.ToUInt16(p.Y / ScaleY);
+            y = Convert.ToUInt16(Math.Min(p.Y / ScaleY, DataYMax));
         }
     }
 }
