@@ -86,8 +86,8 @@ namespace IRToolPro.TempCanvasDef
                 _textRect.Y += 16;
             }
 
-            // The 3-pixel offset and shrinking by MouseTextDelta leave the text inset inside the
-            // background box drawn in UpdateData.
+            // The 3-pixel offset and shrinking by MouseTextDelta bring the box back to the text
+            // size, 3 pixels clear of the cursor; UpdateData draws its background at that size.
             _textRect.X += 3;
             _textRect.Y += 3;
             _textRect.Width -= MouseTextDelta;
@@ -384,7 +384,7 @@ namespace IRToolPro.TempCanvasDef
         /// </summary>
         public unsafe int SaveFile(string filename, ref frame_file_header ffh)
         {
-            if (_D2D.PtrDfh == IntPtr.Zero || _D2D.wbImage == null)
+            if (_D2D.PtrBfd == IntPtr.Zero || _D2D.wbImage == null)
             {
                 return -1;
             }
