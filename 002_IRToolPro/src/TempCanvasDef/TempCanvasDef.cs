@@ -352,7 +352,9 @@ namespace IRToolPro.TempCanvasDef
             _mt.ChangeTemplate(ref mt);//绘制图表，完成
 
             // Chart series and items are rebuilt in the order given by ChartInitItems, then
-            // coloured from that same order.
+            // coloured from that same order. An open chart export is closed because its header no
+            // longer matches the new items.
+            ChartEndSave();
             _sciChart.RenderableSeries.Clear();
             _chartItemList.Clear();
             _mt.ChartInitItems(_chartItemList);

@@ -183,6 +183,8 @@ namespace IRToolPro.VideoCanvasDef
             _mt.ChangeTemplate(ref mt);
             // Series are rebuilt from the new template, so the old chart items and their history
             // are dropped.
+            // An open chart export is closed because its header no longer matches the new items.
+            ChartEndSave();
             _sciChart.RenderableSeries.Clear();
             _chartItemList.Clear();
 
