@@ -200,6 +200,9 @@ namespace IRToolPro.Views
             int err = QuarerenPlayback.QuarerenPlayback_OpenMem(_ptrPlayback, _dataFrameStruct.Head, _dataFrameStruct.Temp);
             if (err < 0)
                 return;
+            QuarerenPlayback.QuarerenPlayback_GetImage(_ptrPlayback, ref _canvasData.StructCustom.sc, ref _canvasData.StructCustom.palette);
+            _canvasData.StructCustom.palette = (int)xxxpalette.RainBow;
+            QuarerenPlayback.QuarerenPlayback_SetImage(_ptrPlayback, ref _canvasData.StructCustom.sc, ref _canvasData.StructCustom.palette);
             err = QuarerenPlayback.QuarerenPlayback_ReadFrame(_ptrPlayback, 0, ref _dataFrameStruct);
             if (err < 0)
                 return;
