@@ -23,9 +23,9 @@ public class IRToolProFilesTests
             Assert.Equal(4, type.GetMethod("GetTotalCount").Invoke(pager, null));
             var fis = (FileInfo[])type.GetField("_fis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pager);
             Assert.Equal(new[] { "a.jpg", "b.bmp", "c.stream", "d.str" }, fis.Select(x => x.Name).OrderBy(x => x));
-            // A missing folder keeps the previous list.
+            // A missing folder empties the list.
             type.GetMethod("InitDir").Invoke(pager, new object[] { Path.Combine(dir, "none") });
-            Assert.Equal(4, type.GetMethod("GetTotalCount").Invoke(pager, null));
+            Assert.Equal(0, type.GetMethod("GetTotalCount").Invoke(pager, null));
         }
         finally
         {

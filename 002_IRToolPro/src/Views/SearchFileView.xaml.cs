@@ -206,7 +206,7 @@ namespace IRToolPro.Views
             if (ti == null)
                 return;
             var tag = ti.Tag as DirTag;
-            if (!_dirDic.Keys.Contains(tag.Path))
+            if (!_dirDic.Keys.Contains(tag.Path) || _dirDic[tag.Path] != ti)
                 return;
             tvDir.Items.Remove(ti);
             _dirDic.Remove(tag.Path);
@@ -303,7 +303,7 @@ namespace IRToolPro.Views
         }
 
         /// <summary>
-        /// On failure _fis keeps the previous folder's list, so the pages go on showing it.
+        /// On failure _fis is emptied, so the pages show no files for this folder.
         /// </summary>
         public void InitDir(string dirName)
         {
@@ -324,6 +324,7 @@ namespace IRToolPro.Views
             catch (Exception ex)
             {
                 LogUtil.Error(ex.Message);
+                this._fis = new FileInfo[0];
             }
         }
 
