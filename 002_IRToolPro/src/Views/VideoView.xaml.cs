@@ -26,6 +26,8 @@ namespace IRToolPro.Views
 
 		private readonly IntPtr _mtPtr;
 
+		private int _mtPending;
+
 		private readonly BusiManager _busiManager;
 
 		private bool _isDisposed;
@@ -77,9 +79,13 @@ namespace IRToolPro.Views
 			if (!_isDisposed)
 			{
 				_isDisposed = true;
-				// Stops the stream and ends any CSV save before the native buffer is freed.
+				// Stops the stream and ends any CSV or MP4 save; the native buffer is freed here,
+				// or by the last template task that still uses it.
 				btnStop_Click(null, null);
-				SDKDef.Win32Helper.free(_mtPtr);
+				if (_mtPending == 0)
+				{
+					SDKDef.Win32Helper.free(_mtPtr);
+				}
 			}
 		}
 
@@ -95,7 +101,7 @@ namespace IRToolPro.Views
 			_camera = new QuarerenCamera();
 			_busiManager = App.Instance.busiManager;
 			// One zeroed 1 MiB native buffer is shared by every template download and upload; it
-			// is freed in Dispose.
+			// is freed once the view is disposed and no template task still uses it.
 			_mtPtr = SDKDef.Win32Helper.calloc(1u, 1048576u);
 			if (_mtPtr == IntPtr.Zero)
 			{
@@ -152,12 +158,11 @@ namespace IRToolPro.Views
 			// initGear and the template load also run when StartPreview failed, since _isPlaying
 			// is only checked for the controls' enabled state.
 			initGear();
-			// The template is downloaded from the camera only on the first successful play; later
-			// plays reload the cached _mtStruct into the canvas.
+			// The template is downloaded from the camera on each play until a download succeeds;
+			// later plays reload the cached _mtStruct into the canvas.
 			if (!_isMeasureInited)
 			{
 				GetMeasureTemplate();
-				_isMeasureInited = true;
 			}
 			else
 			{
@@ -169,14 +174,18 @@ namespace IRToolPro.Views
 		{
 			if (_isPlaying)
 			{
+				if (_savingMp4)
+				{
+					btnSaveMp4_Click(null, null);
+				}
 				videoCanvas.EndUpdate();
 				_camera.StopPreview();
 				_isPlaying = false;
 				_isPaused = false;
 				_setUI();
 				initGear();
-				// Ends an open CSV chart save when the stream stops; an MP4 save is not ended
-				// here.
+				// Ends an open CSV chart save when the stream stops; an MP4 save is ended above,
+				// before the preview stops.
 				if (_savingTxt)
 				{
 					btnSaveTxt_Click(null, null);
@@ -252,8 +261,13 @@ namespace IRToolPro.Views
 			// The SDK frame capture and template download run off the UI thread; the dialog and
 			// the rest of the continuation run back on the UI thread. The button stays disabled
 			// until then so two downloads cannot overlap.
+			_mtPending++;
 			Task.Factory.StartNew(() => _func_AlertConfigMeasure()).ContinueWith(delegate (Task<int> x)
 			{
+				if (_mtRelease())
+				{
+					return;
+				}
 				if (x.Result == 0)
 				{
 					_dataFrameStruct.Head = _tffStruct.dfh;
@@ -290,10 +304,16 @@ namespace IRToolPro.Views
 
 		private void GetMeasureTemplate()
 		{
+			_mtPending++;
 			Task.Factory.StartNew(() => _func_GetMeasureTemplate()).ContinueWith(delegate (Task<int> x)
 			{
+				if (_mtRelease())
+				{
+					return;
+				}
 				if (x.Result == 0)
 				{
+					_isMeasureInited = true;
 					videoCanvas.Measure_LoadTemplate(ref _mtStruct);
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
@@ -315,13 +335,28 @@ namespace IRToolPro.Views
 		{
 			// Uploads a fixed 2872 bytes of the template buffer, while downloads allow up to the
 			// full 1 MiB.
+			_mtPending++;
 			Task.Factory.StartNew(() => SDKDef.QuarerenSDK.Quareren_UploadMem(_camera.UserHandle, 0, _mtPtr, 2872)).ContinueWith(delegate (Task<int> x)
 			{
+				if (_mtRelease())
+				{
+					return;
+				}
 				if (x.Result == 0)
 				{
 					videoCanvas.Measure_LoadTemplate(ref _mtStruct);
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
+		}
+
+		private bool _mtRelease()
+		{
+			_mtPending--;
+			if (_isDisposed && _mtPending == 0)
+			{
+				SDKDef.Win32Helper.free(_mtPtr);
+			}
+			return _isDisposed;
 		}
 
 		private void _funcFrameRecved(int errorCode, ref SDKDef.DataFrame dataFrame)
