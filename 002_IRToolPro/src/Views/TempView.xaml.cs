@@ -24,10 +24,17 @@ namespace IRToolPro.Views
             if (!_isDisposed)
             {
                 _isDisposed = true;
-                // Stop the preview first, so no SDK callback or template transfer can still touch
-                // the buffer when it is freed below.
+                // Stop the preview first, so no SDK callback can still touch the buffer; it is
+                // freed once the latest template transfer has finished.
                 btnStop_Click(null, null);
-                Win32Helper.free(_mtPtr);
+                if (_mtTask != null)
+                {
+                    _mtTask.ContinueWith(t => Win32Helper.free(_mtPtr), TaskScheduler.Default);
+                }
+                else
+                {
+                    Win32Helper.free(_mtPtr);
+                }
             }
         }
 
@@ -48,6 +55,7 @@ namespace IRToolPro.Views
         private bool _isPlaying;
         private bool _isPaused;
         private bool _isMeasureInited;
+        private Task<int> _mtTask;        // latest template upload or download
         private bool _savingStream; // 保持开始后的设备数据,每VnsSeconds保存一次文件
         private string _savingStream_filename;
         private DateTime _savingStream_start;
@@ -165,7 +173,6 @@ namespace IRToolPro.Views
             //
             if(!_isMeasureInited)
             {
-                _isMeasureInited = true;
                 GetMeasureTemplate();
             }
             else
@@ -180,6 +187,15 @@ namespace IRToolPro.Views
                 return;
             }
             tempCanvas.EndUpdate();
+            // Open recordings are ended while the preview still runs.
+            if (_savingStream)
+            {
+                btnSaveStream_Click(null, null);
+            }
+            if (_savingMp4)
+            {
+                btnSaveMp4_Click(null, null);
+            }
             _camera.StopPreview();
             _isPlaying = false;
             _isPaused = false;
@@ -317,7 +333,7 @@ namespace IRToolPro.Views
         }
         private void GetMeasureTemplate()
         {
-            Task.Factory.StartNew<int>(() =>
+            (_mtTask = Task.Factory.StartNew<int>(() =>
             {
                 int p = _camera.UserHandle;
                 int size = ConstBufferSize;
@@ -331,23 +347,24 @@ namespace IRToolPro.Views
                     _mtStruct = (MeasureTemplate)Marshal.PtrToStructure(_mtPtr, typeof(MeasureTemplate));
                 }
                 return x;
-            }).ContinueWith((x) =>
+            })).ContinueWith((x) =>
             {
                 if (x.Result == 0)
                 {
+                    _isMeasureInited = true;
                     tempCanvas.Measure_LoadTemplate(ref _mtStruct);
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         private void SetMeasureTemplate()
         {
-            Task.Factory.StartNew<int>(() =>
+            (_mtTask = Task.Factory.StartNew<int>(() =>
             {
                 // Uploads the first 2872 bytes of the buffer. The canvas reloads the local
                 // template whether or not the upload succeeded.
                 int x = QuarerenSDK.Quareren_UploadMem(_camera.UserHandle, (int)xxxcameramem.measure, _mtPtr, 2872);
                 return x;
-            }).ContinueWith((x) =>
+            })).ContinueWith((x) =>
             {
                 tempCanvas.Measure_LoadTemplate(ref _mtStruct);
                 return;

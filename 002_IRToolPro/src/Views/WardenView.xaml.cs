@@ -39,6 +39,8 @@ namespace IRToolPro.Views
         private bool _isPlaying;
         private bool _isPaused;
         private bool _isMeasureInited;    // 测量是否已初始化
+        private bool _isStarting;         // 预览是否正在启动
+        private Task<int> _mtTask;        // 最近一次模板上传或下载
 
         // SDK结构体
         private WpfSDK.SDKDef.Ctl _ctl;
@@ -57,8 +59,8 @@ namespace IRToolPro.Views
         private Action<int, WpfSDK.SDKDef.DataFrame> _visDelFrameRecved_UI;
 
         /// <summary>
-        /// Idempotent: a second call does nothing. Preview is stopped before the template buffer is
-        /// freed, so no pending upload or download sees a freed pointer through this path.
+        /// Idempotent: a second call does nothing. The template buffer is freed only after the latest
+        /// template upload or download has finished, so it does not see a freed pointer.
         /// </summary>
         public void Dispose()
         {
@@ -68,7 +70,15 @@ namespace IRToolPro.Views
                 // Passing null sender and args is fine because btnStop_Click reads neither and
                 // returns early when nothing is playing.
                 btnStop_Click(null, null);
-                WpfSDK.SDKDef.Win32Helper.free(_mtPtr);
+                _clsDevice.PropertyChanged -= _clsDevice_PropertyChanged;
+                if (_mtTask != null)
+                {
+                    _mtTask.ContinueWith(t => WpfSDK.SDKDef.Win32Helper.free(_mtPtr), TaskScheduler.Default);
+                }
+                else
+                {
+                    WpfSDK.SDKDef.Win32Helper.free(_mtPtr);
+                }
             }
         }
 
@@ -176,6 +186,12 @@ namespace IRToolPro.Views
                 return;
             }
 
+            if (_isStarting)
+            {
+                return;
+            }
+            _isStarting = true;
+
             // StartPreview blocks, so it runs off the UI thread; the continuation returns to the
             // UI thread through the captured synchronization context.
             Task.Factory.StartNew(() =>
@@ -183,6 +199,7 @@ namespace IRToolPro.Views
                 return _device.StartPreview(_clsDevice, _funcFrameRecved, _visFuncFrameRecved);
             }).ContinueWith(x =>
             {
+                _isStarting = false;
                 // Each stream is set up independently: IR may start while VIS fails, and the
                 // reverse.
                 if (_device.PreviewHandle >= 0)
@@ -200,11 +217,10 @@ namespace IRToolPro.Views
                 // nonzero result leaves the UI stopped even if one handle is valid.
                 _isPlaying = (x.Result == 0);
                 _setUI();
-                // The template is downloaded from the device only on the first successful start;
-                // later starts reload the cached _mtStruct onto the freshly reset canvas.
+                // The template is downloaded from the device on each start until one download
+                // succeeds; later starts reload the cached _mtStruct onto the freshly reset canvas.
                 if (!_isMeasureInited)
                 {
-                    _isMeasureInited = true;
                     GetMeasureTemplate();
                 }
                 else
@@ -228,7 +244,16 @@ namespace IRToolPro.Views
             // 为了安全，并且避免预览时非主要的函数被调用，先把DataFrame停掉，再做其他的，如HKStop
             wardenCanvas.EndUpdate();
             // The frame canvas is ended first so frames still queued on the dispatcher see the
-            // reset canvas, then the visible camera logs out, then the core preview stops.
+            // reset canvas, then any recording is ended, then the visible camera logs out, then
+            // the core preview stops.
+            if (_savingStream)
+            {
+                btnSaveStream_Click(null, null);
+            }
+            if (_savingMp4)
+            {
+                btnSaveMp4_Click(null, null);
+            }
             _hkDevice.Logout();
             _device.StopPreview();
             
@@ -364,10 +389,10 @@ namespace IRToolPro.Views
         /// </summary>
         private void GetMeasureTemplate()
         {
-            Task.Factory.StartNew(() =>
+            (_mtTask = Task.Factory.StartNew(() =>
             {
                 return DownloadMeasureTemplate();
-            }).ContinueWith(x =>
+            })).ContinueWith(x =>
             {
                 OnMeasureTemplateDownloaded(x);
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -378,12 +403,12 @@ namespace IRToolPro.Views
         /// </summary>
         private void SetMeasureTemplate()
         {
-            Task.Factory.StartNew(() =>
+            (_mtTask = Task.Factory.StartNew(() =>
             {
                 // Uploads a fixed 0xB38 bytes from the buffer, independent of ConstBufferSize; the
                 // canvas reload in the continuation runs whatever the upload returned.
                 return WpfSDK.SDKDef.QuarerenSDK.Quareren_UploadMem(_device.UserHandle, 0, _mtPtr, 0xB38);
-            }).ContinueWith(x =>
+            })).ContinueWith(x =>
             {
                 wardenCanvas.Measure_LoadTemplate(ref _mtStruct);
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -567,6 +592,7 @@ namespace IRToolPro.Views
         {
             if (x.Result == 0)
             {
+                _isMeasureInited = true;
                 wardenCanvas.Measure_LoadTemplate(ref _mtStruct);
             }
         }
