@@ -306,6 +306,7 @@ namespace IRToolPro.WardenCanvasDef
             catch (Exception e)
             {
                 LogUtil.Error(e.Message);
+                return -2;
             }
 
             IntPtr file = Win32Helper._wfopen(filename, "wb");
