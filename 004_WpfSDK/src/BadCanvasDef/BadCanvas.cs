@@ -109,6 +109,8 @@ namespace WpfSDK.BadCanvasDef
                 _scaleY = ConstCanvas_Height / (double)_dataHeight;
                 _dataXMax = _dataWidth - 1;
                 _dataYMax = _dataHeight - 1;
+                _crossTX = _dataWidth / 2;
+                _crossTY = _dataHeight / 2;
             }
             _dataSlope = dataSlop;
             _dataOffset = dataOffset;
@@ -143,9 +145,9 @@ namespace WpfSDK.BadCanvasDef
             DrawingContext dc = _dvMain.RenderOpen();
             dc.DrawImage(_wbImage, _rectImage);
             dc.Close();
-            // Each new frame puts the crosshair back at the data centre, which also re-reads the
+            // Each new frame redraws the crosshair at its current position, which also re-reads the
             // temperature from this frame's buffer.
-            ChangeCross(_dataWidth / 2, _dataHeight / 2);
+            ChangeCross(_crossTX, _crossTY);
         }
         void DrawCross()
         {
