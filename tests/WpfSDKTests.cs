@@ -133,4 +133,15 @@ public class WpfSDKTests
         Assert.True(Marshal.SizeOf(typeof(xxxdatetime)) <= 64);
         Assert.True(Marshal.OffsetOf(typeof(stream_file_header), "record_ratio").ToInt32() + 2 <= 128);
     }
+
+    [Fact]
+    public void OutputRecordLoadsItsCropWhenTheWidthShrinks()
+    {
+        var bin = new CameraOutputInfo { CropWidth = 1280, CropHeight = 720 };
+        var model = new WpfSDK.CameraOutputInfo();
+        model.Bin2Cls(ref bin);
+        bin.CropX = 640; bin.CropWidth = 640; bin.CropY = 360; bin.CropHeight = 352;
+        model.Bin2Cls(ref bin);
+        Assert.Equal(new[] { 640, 640, 360, 352 }, new int[] { model.CropX, model.CropWidth, model.CropY, model.CropHeight });
+    }
 }

@@ -389,8 +389,8 @@ namespace WpfSDK
 
         /// <summary>
         /// Loads a camera record through the setters. The crop setters re-round and bound-check
-        /// each value against the other field already in _bin. Because X and Y are applied before
-        /// width and height, this order decides which values pass.
+        /// each value against the other field already in _bin. X and Y are applied again after
+        /// width and height, so a record within the frame passes whichever field shrinks.
         /// </summary>
         public void Bin2Cls(ref SDKDef.CameraOutputInfo bin)
         {
@@ -400,6 +400,8 @@ namespace WpfSDK
             this.CropY          = bin.CropY;
             this.CropWidth      = bin.CropWidth;
             this.CropHeight     = bin.CropHeight;
+            this.CropX          = bin.CropX;
+            this.CropY          = bin.CropY;
             this.Gain           = bin.Gain;
             this.PaletteType    = (xxxpalette)(bin.PaletteType);
             this.DDELevel       = bin.DDELevel;
