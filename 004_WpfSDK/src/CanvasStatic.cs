@@ -494,7 +494,7 @@ namespace WpfSDK
             if (y + textHeight > bound.Bottom)
             {
                 // When flipped above the point, the baseline sits 8 units above it.
-                y = point.Y - ConstTrack_TextDelta - textHeight;
+                y = point.Y - ConstTrack_TextDelta;
             }
             _glyphPos.X = x;
             _glyphPos.Y = y;
