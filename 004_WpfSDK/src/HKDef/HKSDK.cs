@@ -232,10 +232,13 @@ namespace WpfSDK.HKDef
             // 指定发现请求的时长
             findCriteria.Duration = TimeSpan.FromSeconds(2);
             // 根据多播终节点的基本形式创建默认的“查找”客户端
-            DiscoveryClient discoveryClient = new DiscoveryClient(
-                new UdpDiscoveryEndpoint(DiscoveryVersion.WSDiscoveryApril2005));
-            // 以构造的请求实例发起查找相应的终节点
-            FindResponse findResponse = discoveryClient.Find(findCriteria);
+            FindResponse findResponse;
+            using (DiscoveryClient discoveryClient = new DiscoveryClient(
+                new UdpDiscoveryEndpoint(DiscoveryVersion.WSDiscoveryApril2005)))
+            {
+                // 以构造的请求实例发起查找相应的终节点
+                findResponse = discoveryClient.Find(findCriteria);
+            }
             // A device may list several URIs on the same host, so a set keeps each address once.
             HashSet<string> result = new HashSet<string>();
             foreach (var item in findResponse.Endpoints)
