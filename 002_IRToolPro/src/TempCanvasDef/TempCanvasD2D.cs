@@ -223,7 +223,7 @@ namespace IRToolPro.TempCanvasDef
             RectPalette.X = dataWidth + Const_PaletteX2;
             RectPalette.Width = Const_PaletteWidth;
             RectPalette.Y = 30;
-            RectPalette.Height = dataHeight - 60;
+            RectPalette.Height = Math.Max(0, dataHeight - 60);
         }
 
         public void Dispose()

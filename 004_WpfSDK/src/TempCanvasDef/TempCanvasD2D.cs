@@ -213,7 +213,7 @@ namespace WpfSDK.TempCanvasDef
             RectPalette.X = RectImage.Right + Const_PaletteX2;
             RectPalette.Width = Const_PaletteWidth;// 此处为Palette字符窗口的固定宽度
             RectPalette.Y = Const_PaletteY1;
-            RectPalette.Height = RectImage.Height - Const_PaletteY1 * 2;
+            RectPalette.Height = Math.Max(0, RectImage.Height - Const_PaletteY1 * 2);
         }
 
         public TempCanvasD2D()
