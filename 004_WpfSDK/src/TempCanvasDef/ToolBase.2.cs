@@ -174,6 +174,9 @@ namespace WpfSDK.TempCanvasDef
 
         public override void OnMouseUp(TempCanvas canvas, MouseButtonEventArgs e)
         {
+            if (e.ChangedButton != System.Windows.Input.MouseButton.Left)
+                return;
+
             if (_measure != null )
             {
                 _measure.Normalize();
