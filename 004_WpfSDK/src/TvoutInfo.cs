@@ -154,6 +154,8 @@ namespace WpfSDK
         public TvoutInfo(ref SDKDef.TvoutInfo bin)
         {
             this._bin = bin;
+            this._ctColor0 = QuarerenUtil.int2color(bin.CT_Color0);
+            this._ctColor1 = QuarerenUtil.int2color(bin.CT_Color1);
         }
 
         public Boolean EnableTvout
