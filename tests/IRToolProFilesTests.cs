@@ -10,7 +10,7 @@ public class IRToolProFilesTests
     [Fact]
     public void FilePagerListsOnlyImageAndStreamFiles()
     {
-        var dir = Path.Combine(Path.GetTempPath(), "h8-" + Guid.NewGuid().ToString("N"));
+        var dir = Path.Combine(Path.GetTempPath(), "filepager-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         try
         {
