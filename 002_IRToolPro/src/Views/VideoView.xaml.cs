@@ -102,7 +102,7 @@ namespace IRToolPro.Views
 			_busiManager = App.Instance.busiManager;
 			// One zeroed 1 MiB native buffer is shared by every template download and upload; it
 			// is freed once the view is disposed and no template task still uses it.
-			_mtPtr = SDKDef.Win32Helper.calloc(1u, 1048576u);
+			_mtPtr = SDKDef.Win32Helper.calloc(1u, ConstBufferSize);
 			if (_mtPtr == IntPtr.Zero)
 			{
 				throw new Exception("no mem");
@@ -288,12 +288,12 @@ namespace IRToolPro.Views
 
 		private int _func_AlertConfigMeasure()
 		{
-			int iPreview = _camera.UserHandle;
-			int iErr = SDKDef.QuarerenSDK.Quareren_SaveFrameToMem(iPreview, ref _tffStruct);
+			int iUser = _camera.UserHandle;
+			int iErr = SDKDef.QuarerenSDK.Quareren_SaveFrameToMem(iUser, ref _tffStruct);
 			if (iErr == 0)
 			{
-				int iSize = 1048576;
-				iErr = SDKDef.QuarerenSDK.Quareren_DownloadMem(iPreview, 0, _mtPtr, ref iSize);
+				int iSize = ConstBufferSize;
+				iErr = SDKDef.QuarerenSDK.Quareren_DownloadMem(iUser, 0, _mtPtr, ref iSize);
 				if (iErr == 0)
 				{
 					_mtStruct = (SDKDef.MeasureTemplate)Marshal.PtrToStructure(_mtPtr, typeof(SDKDef.MeasureTemplate));
@@ -321,9 +321,9 @@ namespace IRToolPro.Views
 
 		private int _func_GetMeasureTemplate()
 		{
-			int iPreview = _camera.UserHandle;
-			int iSize = 1048576;
-			int iErr = SDKDef.QuarerenSDK.Quareren_DownloadMem(iPreview, 0, _mtPtr, ref iSize);
+			int iUser = _camera.UserHandle;
+			int iSize = ConstBufferSize;
+			int iErr = SDKDef.QuarerenSDK.Quareren_DownloadMem(iUser, 0, _mtPtr, ref iSize);
 			if (iErr == 0)
 			{
 				_mtStruct = (SDKDef.MeasureTemplate)Marshal.PtrToStructure(_mtPtr, typeof(SDKDef.MeasureTemplate));

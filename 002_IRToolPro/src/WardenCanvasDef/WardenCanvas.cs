@@ -239,7 +239,7 @@ namespace IRToolPro.WardenCanvasDef
                 // the buffer is treated as failure.
                 UnmanagedMemoryStream ums = new UnmanagedMemoryStream(
                     (byte*)_D2D.saveBuffer.ToPointer(),
-                    2611200, 2611200,
+                    WardenCanvasD2D.Const_CoverImageSizeMax, WardenCanvasD2D.Const_CoverImageSizeMax,
                     System.IO.FileAccess.Write);
                 encoder.Save(ums);
 
@@ -248,7 +248,7 @@ namespace IRToolPro.WardenCanvasDef
 
                 // A size of 0 writes no image bytes, so a failed encode still writes the data
                 // block.
-                if (nByteSize >= 2611200)
+                if (nByteSize >= WardenCanvasD2D.Const_CoverImageSizeMax)
                 {
                     nByteSize = 0;
                 }
@@ -291,14 +291,14 @@ namespace IRToolPro.WardenCanvasDef
 
                 UnmanagedMemoryStream ums = new UnmanagedMemoryStream(
                     (byte*)_D2D.saveBuffer.ToPointer(),
-                    2611200, 2611200,
+                    WardenCanvasD2D.Const_CoverImageSizeMax, WardenCanvasD2D.Const_CoverImageSizeMax,
                     System.IO.FileAccess.Write);
                 encoder.Save(ums);
 
                 nByteSize = (uint)ums.Position;
                 ums.Close();
 
-                if (nByteSize >= 2611200)
+                if (nByteSize >= WardenCanvasD2D.Const_CoverImageSizeMax)
                 {
                     nByteSize = 0;
                 }
