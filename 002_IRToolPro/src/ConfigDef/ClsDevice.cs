@@ -214,11 +214,11 @@ namespace IRToolPro.ConfigDef
 
         public Int16 VIS_CropX0
         {
-            get { return (Int16)_bin.VIS_CropX0; }
+            get { return _bin.VIS_CropX0; }
             set {
                 // X0 must be at least 720 and below X1, so a new X0 can only fall between 720 and
                 // the current X1.
-                if (this._bin.VIS_CropX0 != (Int16)value && value >= 720 && value < this._bin.VIS_CropX1)
+                if (this._bin.VIS_CropX0 != value && value >= 720 && value < this._bin.VIS_CropX1)
                 {
                     this._bin.VIS_CropX0 = value;
                     OnPropertyChanged("VIS_CropX0");
@@ -228,9 +228,9 @@ namespace IRToolPro.ConfigDef
 
         public Int16 VIS_CropY0
         {
-            get { return (Int16)_bin.VIS_CropY0; }
+            get { return _bin.VIS_CropY0; }
             set {
-                if (this._bin.VIS_CropY0 != (Int16)value && value >= 0 && value < this._bin.VIS_CropY1)
+                if (this._bin.VIS_CropY0 != value && value >= 0 && value < this._bin.VIS_CropY1)
                 {
                     this._bin.VIS_CropY0 = value;
                     OnPropertyChanged("VIS_CropY0");
@@ -240,11 +240,11 @@ namespace IRToolPro.ConfigDef
 
         public Int16 VIS_CropX1
         {
-            get { return (Int16)_bin.VIS_CropX1; }
+            get { return _bin.VIS_CropX1; }
             set {
                 // X1 must stay above X0 and at most 1360. Together with the X0 rule, the crop
                 // stays inside 720..1360.
-                if (this._bin.VIS_CropX1 != (Int16)value && value > this._bin.VIS_CropX0 && value <= 1360)
+                if (this._bin.VIS_CropX1 != value && value > this._bin.VIS_CropX0 && value <= 1360)
                 {
                     this._bin.VIS_CropX1 = value;
                     OnPropertyChanged("VIS_CropX1");
@@ -254,10 +254,10 @@ namespace IRToolPro.ConfigDef
 
         public Int16 VIS_CropY1
         {
-            get { return (Int16)_bin.VIS_CropY1; }
+            get { return _bin.VIS_CropY1; }
             set {
                 // Y1 must stay above Y0 and at most 480.
-                if (this._bin.VIS_CropY1 != (Int16)value && value > this._bin.VIS_CropY0 && value <= 480)
+                if (this._bin.VIS_CropY1 != value && value > this._bin.VIS_CropY0 && value <= 480)
                 {
                     this._bin.VIS_CropY1 = value;
                     OnPropertyChanged("VIS_CropY1");
