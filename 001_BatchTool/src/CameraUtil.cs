@@ -236,35 +236,35 @@ namespace BatchTool
         {
             String fnFormat = null;
 
-            if (ft == 1)
+            if (ft == (int)xxxcamerafile.cali)
             {
                 fnFormat = @"{0}\{1}.cali";
             }
-            else if(ft == 4)
+            else if(ft == (int)xxxcamerafile.cali2)
             {
                 fnFormat = @"{0}\{1}.cali2";
             }
-            else if (ft == 5)
+            else if (ft == (int)xxxcamerafile.cali3)
             {
                 fnFormat = @"{0}\{1}.cali3";
             }
-            else if (ft == 7)
+            else if (ft == (int)xxxcamerafile.c2m)
             {
                 fnFormat = @"{0}\{1}.c2m";
             }
-            else if (ft == 8)
+            else if (ft == (int)xxxcamerafile.c2m2)
             {
                 fnFormat = @"{0}\{1}.c2m2";
             }
-            else if (ft == 9)
+            else if (ft == (int)xxxcamerafile.cust)
             {
                 fnFormat = @"{0}\{1}.cust";
             }
-            else if (ft == 10)
+            else if (ft == (int)xxxcamerafile.cust2)
             {
                 fnFormat = @"{0}\{1}.cust2";
             }
-            else if(ft == 11)
+            else if(ft == (int)xxxcamerafile.gaowen)
             {
                 fnFormat = @"{0}\{1}.gaowen";
             }
@@ -289,16 +289,16 @@ namespace BatchTool
 
             switch (ft)
             {
-                case 1:
-                case 4:
-                case 5:
+                case (int)xxxcamerafile.cali:
+                case (int)xxxcamerafile.cali2:
+                case (int)xxxcamerafile.cali3:
                     {
                         ret = QuarerenAlg.Cali_CheckFile(fn, deviceId);
                     }
                     break;
 
-                case 7:
-                case 8:
+                case (int)xxxcamerafile.c2m:
+                case (int)xxxcamerafile.c2m2:
                     {
                         // For X384A devices, the X384D ID is tried if the file does not match the
                         // device's own ID.
@@ -319,7 +319,7 @@ namespace BatchTool
                     }
                     break;
 
-                case 11:
+                case (int)xxxcamerafile.gaowen:
                     {
                         ret = 0;
                     }
@@ -335,18 +335,18 @@ namespace BatchTool
         /// </summary>
         static bool fileCheckBin(String softwareId, String fn)
         {
-            String str1 = fn.Substring(fn.LastIndexOf('\\') + 1, 5); // TM6HS
-            String str2 = softwareId.Substring(0, 5); // TM6HS
+            String filePrefix = fn.Substring(fn.LastIndexOf('\\') + 1, 5); // TM6HS
+            String softwarePrefix = softwareId.Substring(0, 5); // TM6HS
 
             bool isOk = false;
 
-            if (str1.StartsWith("IRAPP"))
+            if (filePrefix.StartsWith("IRAPP"))
             {
                 isOk = true;
             }
             else
             {
-                isOk = (str1 == str2);
+                isOk = (filePrefix == softwarePrefix);
             }
 
             return isOk;
@@ -375,7 +375,7 @@ namespace BatchTool
                 else
                 {
                     // Firmware is uploaded as file type 0.
-                    ret = QuarerenSDK.Quareren_UploadFile(loginHandle, fn, 0);
+                    ret = QuarerenSDK.Quareren_UploadFile(loginHandle, fn, (int)xxxcamerafile.bin);
 
                     if (ret < 0)
                     {
@@ -795,7 +795,7 @@ namespace BatchTool
 
                 // Memory type 2 holds the GB28181 block. The size is fixed at BinGB28181.ConstSize
                 // and must fit in the 1 MiB buffer.
-                int memType = 2;
+                int memType = (int)xxxcameramem.gb28181;
                 int size = BinGB28181.ConstSize;
 
                 ret = QuarerenSDK.Quareren_DownloadMem(loginHandle, memType, _buffer, ref size);
@@ -835,7 +835,7 @@ namespace BatchTool
             {
                 int loginHandle = ret;
 
-                int memType = 2;
+                int memType = (int)xxxcameramem.gb28181;
                 int size = BinGB28181.ConstSize;
 
                 // Serializes into the shared buffer first, and ConstSize bytes are then uploaded

@@ -65,7 +65,7 @@ namespace BatchTool.ViewDef
         /// <summary>
         /// Memory area identifier passed to both download and upload; both must use the same value.
         /// </summary>
-        private readonly int _memType = 6; 
+        private readonly int _memType = (int)xxxcameramem.hwconfig; 
 
         private HWSConfigCls _hwsConfig;
         private readonly HWDConfigCls _hwdConfig;
@@ -132,7 +132,7 @@ namespace BatchTool.ViewDef
                 {
                     // Passed by ref, so the SDK may change it, but the returned length is not
                     // used.
-                    int memLen = 512;
+                    int memLen = HWDConfig.ConstSize;
                     return QuarerenSDK.Quareren_DownloadMem(_userHandle, _memType, _memData, ref memLen);
                 })
                 .ContinueWith(x =>
@@ -165,7 +165,7 @@ namespace BatchTool.ViewDef
             // Serialised on the UI thread before the task starts, so edits made while uploading
             // are not included.
             _hwdConfig.Cls2Bin(_memData);
-            int memLen = 512;
+            int memLen = HWDConfig.ConstSize;
             Task.Factory.StartNew(() => QuarerenSDK.Quareren_UploadMem(_userHandle, _memType, _memData, memLen))
                 .ContinueWith(x =>
                 {
