@@ -112,8 +112,7 @@ namespace BatchTool
 					break;
 				}
 			}
-			var wc = GetControl(id);
-			this.ccContent.Content = wc;
+			this.ccContent.Content = GetControl(id);
 		}
 
 		private void btnDiscover_Click(object sender, RoutedEventArgs e)
@@ -123,9 +122,8 @@ namespace BatchTool
 			this.btnDiscover.IsEnabled = false;
 			Task.Factory.StartNew(() =>
 			{
-				var list1 = QuarerenSDK.Quareren_DiscoverCameras2(App.Instance.DiscoverFlags);
-				var list0 = list1.Select(x => new DeviceInfo(ref x)).ToList();
-				return list0;
+				var replies = QuarerenSDK.Quareren_DiscoverCameras2(App.Instance.DiscoverFlags);
+				return replies.Select(x => new DeviceInfo(ref x)).ToList();
 			}).ContinueWith(x =>
 			{
 				this.btnDiscover.IsEnabled = true;
@@ -142,15 +140,15 @@ namespace BatchTool
 					var index = 1;
 					for (var i = 0; i < _clsHead.ManualIpList2.Count; i++)
 					{
-						var dt = new DeviceInfo(_clsHead.ManualIpList2[i]);
-						dt.Index = index++;
-						_deviceInfos.Add(dt);
+						var device = new DeviceInfo(_clsHead.ManualIpList2[i]);
+						device.Index = index++;
+						_deviceInfos.Add(device);
 					}
 					for (var i = 0; i < list.Count; i++)
 					{
-						var dt = list[i];
-						dt.Index = index++;
-						_deviceInfos.Add(dt);
+						var device = list[i];
+						device.Index = index++;
+						_deviceInfos.Add(device);
 					}
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
@@ -158,8 +156,8 @@ namespace BatchTool
 
 		private void btnConfig_Click(object sender, RoutedEventArgs e)
 		{
-			var dt = this.dgDevice.SelectedItem as DeviceInfo;
-			if (null == dt)
+			var device = this.dgDevice.SelectedItem as DeviceInfo;
+			if (null == device)
 			{
 				return;
 			}
@@ -168,13 +166,12 @@ namespace BatchTool
 			// dialog receives basic info by ref.
 			var loginInfo = _loginInfo;
 			var basicInfo = _basicInfo;
-			loginInfo.CameraAddr = dt.Ip;
+			loginInfo.CameraAddr = device.Ip;
 			loginInfo.Username = "";
 			loginInfo.Password = "";
 			Task.Factory.StartNew(() =>
 			{
-				var handle = QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
-				return handle;
+				return QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
 			}).ContinueWith(x =>
 			{
 				var handle = x.Result;
@@ -190,21 +187,20 @@ namespace BatchTool
 
 		private void btnMainten_Click(object sender, RoutedEventArgs e)
 		{
-			var dt = this.dgDevice.SelectedItem as DeviceInfo;
-			if (null == dt)
+			var device = this.dgDevice.SelectedItem as DeviceInfo;
+			if (null == device)
 			{
 				return;
 			}
 			this.btnMainten.IsEnabled = false;
 			var loginInfo = _loginInfo;
 			var basicInfo = _basicInfo;
-			loginInfo.CameraAddr = dt.Ip;
+			loginInfo.CameraAddr = device.Ip;
 			loginInfo.Username = "";
 			loginInfo.Password = "";
 			Task.Factory.StartNew(() =>
 			{
-				var handle = QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
-				return handle;
+				return QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
 			}).ContinueWith(x =>
 			{
 				var handle = x.Result;
@@ -218,21 +214,20 @@ namespace BatchTool
 
 		private void btnHWCameraConfig_Click(object sender, RoutedEventArgs e)
 		{
-			var dt = this.dgDevice.SelectedItem as DeviceInfo;
-			if (null == dt)
+			var device = this.dgDevice.SelectedItem as DeviceInfo;
+			if (null == device)
 			{
 				return;
 			}
 			this.btnHWCameraConfig.IsEnabled = false;
 			var loginInfo = _loginInfo;
 			var basicInfo = _basicInfo;
-			loginInfo.CameraAddr = dt.Ip;
+			loginInfo.CameraAddr = device.Ip;
 			loginInfo.Username = "";
 			loginInfo.Password = "";
 			Task.Factory.StartNew(() =>
 			{
-				var handle = QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
-				return handle;
+				return QuarerenSDK.Quareren_Login(ref loginInfo, ref basicInfo);
 			}).ContinueWith(x =>
 			{
 				var handle = x.Result;

@@ -47,16 +47,16 @@ namespace BatchTool
 			System.Diagnostics.Process[] allProcesses = System.Diagnostics.Process.GetProcesses();
 			var currentName = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
 			var list = allProcesses.Where(x => x.ProcessName == currentName && x.MainWindowTitle.StartsWith($"{Loc.AppName}")).ToArray();
-			var currentCpUid = System.Diagnostics.Process.GetCurrentProcess().Id;
+			var currentId = System.Diagnostics.Process.GetCurrentProcess().Id;
 			var count = 0;
 			for (var i = 0; i < list.Length; i++)
 			{
-				var dt = list[i];
-				if (dt.Id != currentCpUid)
+				var process = list[i];
+				if (process.Id != currentId)
 				{
 					try
 					{
-						dt.Kill();
+						process.Kill();
 					}
 					catch (Exception ex)
 					{

@@ -60,8 +60,7 @@ namespace BatchTool.ViewDef
 		{
 			MaterialDesignWindow.RegisterCommands(this);
 			this.InitializeComponent();
-			var cs = CoreDef.Core.configService;
-			this.pg.SelectedObject = cs._clsHead;
+			this.pg.SelectedObject = CoreDef.Core.configService._clsHead;
 		}
 
 		public void ShowConfig()

@@ -51,8 +51,7 @@ namespace BatchTool.ViewDef
 				var autoId = _coreInfo.AutoId;
 				for(var i = 0; i < list.Count; i++)
 				{
-					var dt = list[i];
-					CameraUtil.ChangeCore(dt, _coreInfo, autoId);
+					CameraUtil.ChangeCore(list[i], _coreInfo, autoId);
 					autoId++;
 				}
 			}).ContinueWith(x =>

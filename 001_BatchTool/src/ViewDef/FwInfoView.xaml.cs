@@ -37,8 +37,7 @@ namespace BatchTool.ViewDef
                 DefaultExt = ".bin"
             };
 
-            var dr = d.ShowDialog();
-            if (dr == true)
+            if (d.ShowDialog() == true)
             {
                 txtFile.Text = d.FileName;
             }

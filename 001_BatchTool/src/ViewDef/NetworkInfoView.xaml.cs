@@ -71,15 +71,15 @@ namespace BatchTool.ViewDef
         /// </summary>
         private void RunSelected(Func<DeviceInfo, OperateError> job, Action<OperateError> done)
         {
-            var dt = _dgDevice.SelectedItem as DeviceInfo;
-            if (null == dt)
+            var device = _dgDevice.SelectedItem as DeviceInfo;
+            if (null == device)
             {
                 return;
             }
 
-            CameraUtil.InitEcho(new List<DeviceInfo> { dt });
+            CameraUtil.InitEcho(new List<DeviceInfo> { device });
             grid.IsEnabled = false;
-            Task.Factory.StartNew(() => job(dt)).ContinueWith(x =>
+            Task.Factory.StartNew(() => job(device)).ContinueWith(x =>
             {
                 grid.IsEnabled = true;
                 done(x.Result);

@@ -24,7 +24,7 @@ namespace MVVM.Behaviors
                 TargetTemplateBinding.Path = new PropertyPath(TargetObjectPathParameterIndexes, TargetObjectPathParameters);
             }
             base.OnAttached();
-            var TargetObject = BindingHelper.Evaluate<DependencyObject>(TargetTemplateBinding, this) as DependencyObject;
+            var TargetObject = BindingHelper.Evaluate<DependencyObject>(TargetTemplateBinding, this);
             if (TargetObject != null)
             {
                 BindingOperations.SetBinding(TargetObject, TargetTemplatePropertyPath.PathParameters.Last() as DependencyProperty,
