@@ -29,7 +29,7 @@ namespace WpfSDK.BasicViews
             set
             {
                 // Values outside 0 to 16 are ignored.
-                if (value >=0 && value<= 16 && value != _itemCount)
+                if (value >=0 && value<= CustFile.Cust_ItemCountMax && value != _itemCount)
                 {
                     _itemCount = value;
                     OnPropertyChanged();
@@ -76,7 +76,7 @@ namespace WpfSDK.BasicViews
         {
             _itemList = new List<CustPoint>();
 
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < CustFile.Cust_ItemCountMax; i++)
                 _itemList.Add(new CustPoint());
 
             _itemCount = 0;
@@ -111,7 +111,7 @@ namespace WpfSDK.BasicViews
             if (memType != 3)
                 memType = 4;
             // Set as the buffer size before each download, since the call takes it by ref.
-            _file_size = 656;
+            _file_size = CustFile.Cust_FileSize;
             var ret = QuarerenSDK.Quareren_DownloadMem(userHandle, memType, _file_mem, ref _file_size);
             if (ret < 0)
                 return false;
@@ -124,7 +124,7 @@ namespace WpfSDK.BasicViews
             // The items are copied into the fixed 16-point list whatever itemCount says; b goes to
             // bbTemp and t to bbMeasure.
             var ia = _file.itemArray;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < CustFile.Cust_ItemCountMax; i++)
             {
                 var u = _itemList[i];
                 u.edit_index = i + 1;
@@ -148,7 +148,7 @@ namespace WpfSDK.BasicViews
             var ts = DateTime.Now;
             _file.timestamp = ts.ToFileTime();
             var ia = _file.itemArray;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < CustFile.Cust_ItemCountMax; i++)
             {
                 var u = _itemList[i];
                 ia[i].b = u.bbTemp;
@@ -156,7 +156,7 @@ namespace WpfSDK.BasicViews
             }
             // false: the buffer holds no earlier structure that needs freeing first.
             Marshal.StructureToPtr(_file, _file_mem, false);
-            _file_size = 656;
+            _file_size = CustFile.Cust_FileSize;
             var ret = QuarerenSDK.Quareren_UploadMem(userHandle, memType, _file_mem, _file_size);
             // The shown timestamp changes only when the upload succeeds.
             if (ret >= 0)

@@ -77,8 +77,8 @@ namespace WpfSDK.BasicViews
             InitializeComponent();
             _cameraInfo = new CameraInfo();
             _tmpCameraInfo = new CameraInfo();
-            _changeArray = new bool[18];
-            _getArray = new bool[18];
+            _changeArray = new bool[(int)CameraInfoType.Max];
+            _getArray = new bool[(int)CameraInfoType.Max];
             // Any edit in one of these sections marks that section dirty, so setInfo only writes
             // sections that actually changed.
             _cameraInfo.BasicInfo.PropertyChanged += CameraInfo_PropertyChanged;
@@ -136,7 +136,7 @@ namespace WpfSDK.BasicViews
         {
             _userHandle = userHandle;
             tviDefault.IsSelected = true;
-            for (int ci = 0; ci < 18; ci++) {
+            for (int ci = 0; ci < (int)CameraInfoType.Max; ci++) {
                 _getArray[ci] = false;
                 _changeArray[ci] = false;
             }

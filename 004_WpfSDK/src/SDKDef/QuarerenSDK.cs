@@ -313,7 +313,7 @@ namespace WpfSDK.SDKDef
                 // was.
                 return EError.EError_NoMemory;
             }
-            error = Quareren_GetInfo(userHandle, 11, ptr, size);
+            error = Quareren_GetInfo(userHandle, (int)DeviceConfigType.DeviceConfigType_DestripInfo, ptr, size);
             // bin is overwritten only on success. On any error the caller's struct keeps its
             // earlier contents, so callers must check the return code before trusting it.
             if (EError.EError_None == error)
@@ -344,7 +344,7 @@ namespace WpfSDK.SDKDef
             Marshal.StructureToPtr(bin, ptr, false);
             // The native call returns before the buffer is freed, so the data must not be kept by
             // reference on the native side past this call.
-            int error = Quareren_SetInfo(userHandle, 11, ptr, size);
+            int error = Quareren_SetInfo(userHandle, (int)DeviceConfigType.DeviceConfigType_DestripInfo, ptr, size);
             Win32Helper.free(ptr);
 
             return error;
@@ -363,7 +363,7 @@ namespace WpfSDK.SDKDef
             {
                 return EError.EError_NoMemory;
             }
-            error = Quareren_GetInfo(userHandle, 12, ptr, size);
+            error = Quareren_GetInfo(userHandle, (int)DeviceConfigType.DeviceConfigType_DenoiseInfo, ptr, size);
             if (EError.EError_None == error)
             {
                 // bin is updated only when the native call reports EError_None; on failure it
@@ -390,7 +390,7 @@ namespace WpfSDK.SDKDef
             // The struct is copied into unmanaged memory because SetInfo takes a raw pointer and a
             // byte size, not a typed reference.
             Marshal.StructureToPtr(bin, ptr, false);
-            int error = Quareren_SetInfo(userHandle, 12, ptr, size);
+            int error = Quareren_SetInfo(userHandle, (int)DeviceConfigType.DeviceConfigType_DenoiseInfo, ptr, size);
             Win32Helper.free(ptr);
 
             return error;
