@@ -296,10 +296,10 @@ namespace WpfSDK
             get { return (DivisionType)_bin.DataRatio; }
             set
             {
-                var ration = (UInt16)value;
-                if (ration != _bin.DataRatio)
+                var ratio = (UInt16)value;
+                if (ratio != _bin.DataRatio)
                 {
-                    _bin.DataRatio = ration;
+                    _bin.DataRatio = ratio;
                     OnPropertyChanged(@"DataRatio");
                 }
             }

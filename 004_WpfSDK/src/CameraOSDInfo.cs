@@ -195,8 +195,7 @@ namespace WpfSDK
             time_x = bin.time_x;
             time_y = bin.time_y;
 
-            var str = QuarerenUtil.bs2str_utf8(bin.loc_name);
-            this.loc_name = str;
+            this.loc_name = QuarerenUtil.bs2str_utf8(bin.loc_name);
 
             // Color is compared on the packed integers; the packed value and the cached Color are
             // both updated, with a manual change event.

@@ -309,7 +309,7 @@ namespace WpfSDK
         public float Gain
         {
             // Gain is compared exactly as a float, so any bit change counts as a new value.
-            get { return (float)(_bin.Gain); }
+            get { return _bin.Gain; }
             set
             {
                 if (value != _bin.Gain)

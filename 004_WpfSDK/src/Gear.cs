@@ -111,20 +111,20 @@ namespace WpfSDK
         {
             // All three lists use Data 0, 1, 2 in the same positions, so a stored choice keeps its
             // index when the list changes.
-            GearSceneInfo[] GerSceneInfos = Infos;
+            GearSceneInfo[] gearSceneInfos = Infos;
             enable = false;
             if (softwareId == null) { /*none, default, back to compatibility case */ }
             else if (softwareId.Contains("GS") || softwareId.Contains("gs"))
             {
-                GerSceneInfos = Infos_150_600;
+                gearSceneInfos = Infos_150_600;
                 enable = true;
             }
             else if (softwareId.Contains("GW") || softwareId.Contains("GaoWen"))
             {
-                GerSceneInfos = Infos_300_1600;
+                gearSceneInfos = Infos_300_1600;
                 enable = true;
             }
-            return GerSceneInfos;
+            return gearSceneInfos;
         }
 
         public string Name { get; private set; }

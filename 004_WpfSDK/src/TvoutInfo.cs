@@ -328,12 +328,12 @@ namespace WpfSDK
             get { return this._bin.ManTemp0 / 10.0f; }
             set
             {
-                float max = 10f * value;
+                float tenths = 10f * value;
                 // Values that would overflow a short (beyond about ±3276.7) are dropped instead of
                 // wrapping.
-                if (max > short.MaxValue || max < short.MinValue)
+                if (tenths > short.MaxValue || tenths < short.MinValue)
                     return;
-                Int16 dt = (Int16)max;
+                Int16 dt = (Int16)tenths;
                 if (dt != this._bin.ManTemp0)
                 {
                     this._bin.ManTemp0 = dt;
@@ -348,10 +348,10 @@ namespace WpfSDK
             set
             {
                 // Same tenths encoding and short-range guard as ManTemp0.
-                float max = 10f * value;
-                if (max > short.MaxValue || max < short.MinValue)
+                float tenths = 10f * value;
+                if (tenths > short.MaxValue || tenths < short.MinValue)
                     return;
-                short dt = (short)max;
+                short dt = (short)tenths;
                 if (dt != this._bin.ManTemp1)
                 {
                     this._bin.ManTemp1 = dt;
@@ -383,10 +383,10 @@ namespace WpfSDK
             get { return this._bin.CT_Temp0 / 10.0f; }
             set
             {
-                float max = 10f * value;
-                if (max > short.MaxValue || max < short.MinValue)
+                float tenths = 10f * value;
+                if (tenths > short.MaxValue || tenths < short.MinValue)
                     return;
-                Int16 dt = (Int16)max;
+                Int16 dt = (Int16)tenths;
                 if (dt != this._bin.CT_Temp0)
                 {
                     this._bin.CT_Temp0 = dt;
@@ -422,10 +422,10 @@ namespace WpfSDK
             get { return this._bin.CT_Temp1 / 10.0f; }
             set
             {
-                float max = 10f * value;
-                if (max > short.MaxValue || max < short.MinValue)
+                float tenths = 10f * value;
+                if (tenths > short.MaxValue || tenths < short.MinValue)
                     return;
-                Int16 dt = (Int16)max;
+                Int16 dt = (Int16)tenths;
                 if (dt != this._bin.CT_Temp1)
                 {
                     this._bin.CT_Temp1 = dt;

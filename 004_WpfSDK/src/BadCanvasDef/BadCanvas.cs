@@ -88,7 +88,7 @@ namespace WpfSDK.BadCanvasDef
         {
             int dataWidth = dataFrameHeader.Width;
             int dataHeight = dataFrameHeader.Height;
-            int dataSlop = dataFrameHeader.Slope;
+            int dataSlope = dataFrameHeader.Slope;
             int dataOffset = dataFrameHeader.Offset;
             if(_dataWidth != dataWidth || _dataHeight != dataHeight)
             {
@@ -112,7 +112,7 @@ namespace WpfSDK.BadCanvasDef
                 _crossTX = _dataWidth / 2;
                 _crossTY = _dataHeight / 2;
             }
-            _dataSlope = dataSlop;
+            _dataSlope = dataSlope;
             _dataOffset = dataOffset;
             // BeginUpdate must run before UpdateData, ChangeCross or any input handler does
             // anything; each of them returns early while this flag is false.

@@ -50,11 +50,11 @@ namespace WpfSDK.BasicViews
             string[] pinames = new string[pnames.Length];
             LanguageManager.GetValues(pnames,pinames);
             #region category
-            List<Attribute> aca = new List<System.Attribute>();
+            List<Attribute> categoryOrders = new List<System.Attribute>();
             // The first five names become the categories, ordered 0 to 4.
             for(int i = 0;i < 5;++i)
             {
-                aca.Add(new CategoryOrderAttribute(pinames[i], i));
+                categoryOrders.Add(new CategoryOrderAttribute(pinames[i], i));
             }
             #endregion
             #region basic
@@ -126,7 +126,7 @@ namespace WpfSDK.BasicViews
                     new DescriptionAttribute(description)
                 }.ToArray());
             }
-            XTypeDescriptor.SetCTD(T, dict, aca.ToArray());
+            XTypeDescriptor.SetCTD(T, dict, categoryOrders.ToArray());
         }
 
 

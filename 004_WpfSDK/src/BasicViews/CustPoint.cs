@@ -105,7 +105,7 @@ namespace WpfSDK.BasicViews
         {
             get
             {
-                bool va = this.bbEmissivity >= 0.5f && this.bbEmissivity <= 1f && this.bbTemp >= -20f && this.bbTemp <= 1600f;
+                bool valid = this.bbEmissivity >= 0.5f && this.bbEmissivity <= 1f && this.bbTemp >= -20f && this.bbTemp <= 1600f;
                 float abs = this.bbMeasure - this.bbTemp;
                 if (abs < 0f)
                 {
@@ -113,13 +113,13 @@ namespace WpfSDK.BasicViews
                 }
                 if (this.bbTemp < 100f)
                 {
-                    va = (va && abs <= 20f);
+                    valid = (valid && abs <= 20f);
                 }
                 else
                 {
-                    va = (va && abs <= this.bbTemp * 0.4);
+                    valid = (valid && abs <= this.bbTemp * 0.4);
                 }
-                return va;
+                return valid;
             }
         }
 

@@ -578,7 +578,7 @@ namespace WpfSDK.TempCanvasDef
 
             // The stream wraps a caller-owned buffer of CoverImageSize bytes. On return
             // CoverImageSize holds the JPEG length that was written.
-            UnmanagedMemoryStream stream = new UnmanagedMemoryStream((byte*)((IntPtr)canvasData.PtrCoverImage).ToPointer(), canvasData.CoverImageSize, canvasData.CoverImageSize, FileAccess.Write);
+            UnmanagedMemoryStream stream = new UnmanagedMemoryStream((byte*)canvasData.PtrCoverImage.ToPointer(), canvasData.CoverImageSize, canvasData.CoverImageSize, FileAccess.Write);
             encoder.Save(stream);
             canvasData.CoverImageSize = (int)stream.Position;
             stream.Close();

@@ -225,8 +225,8 @@ namespace WpfSDK.TempCanvasDef
                 // Seed the second point 10 device units right and down (scaled), so the new shape
                 // is never zero-sized before the first mouse move; e.g. ScaleX 1.5 puts it 15 px
                 // away.
-                point.X += 10 * (double) d2t.ScaleX; //Shortest Distance<10
-                point.Y += 10 * (double) d2t.ScaleY;
+                point.X += 10 * d2t.ScaleX; //Shortest Distance<10
+                point.Y += 10 * d2t.ScaleY;
                 d2t.D2T(ref _mo.xydata[2], ref _mo.xydata[3], ref point);
 
                 _measure = new MeasureLine(canvas, ref _mo);
@@ -290,8 +290,8 @@ namespace WpfSDK.TempCanvasDef
                 _mo.id = (byte)canvas.LMNewId;
                 d2t.D2T(ref _mo.xydata[0], ref _mo.xydata[1], ref point);
 
-                point.X += 10 * (double)d2t.ScaleX; //Shortest Distance<10
-                point.Y += 10 * (double)d2t.ScaleY;
+                point.X += 10 * d2t.ScaleX; //Shortest Distance<10
+                point.Y += 10 * d2t.ScaleY;
                 d2t.D2T(ref _mo.xydata[2], ref _mo.xydata[3], ref point);
 
                 _measure = new MeasureRectangle( canvas , ref _mo);
@@ -352,8 +352,8 @@ namespace WpfSDK.TempCanvasDef
                 _mo.id = (byte)canvas.LMNewId;
                 d2t.D2T(ref _mo.xydata[0], ref _mo.xydata[1], ref point);
 
-                point.X += 10 * (double)d2t.ScaleX; //Shortest Distance<10
-                point.Y += 10 * (double)d2t.ScaleY;
+                point.X += 10 * d2t.ScaleX; //Shortest Distance<10
+                point.Y += 10 * d2t.ScaleY;
                 d2t.D2T(ref _mo.xydata[2], ref _mo.xydata[3], ref point);
 
                 _measure = new MeasureEllipse(canvas, ref _mo);
@@ -424,8 +424,8 @@ namespace WpfSDK.TempCanvasDef
 
                 d2t.D2T(ref _mo.xydata[0], ref _mo.xydata[1], ref point);
 
-                point.X += 10 * (double)d2t.ScaleX; //Shortest Distance<10
-                point.Y += 10 * (double)d2t.ScaleY;
+                point.X += 10 * d2t.ScaleX; //Shortest Distance<10
+                point.Y += 10 * d2t.ScaleY;
                 d2t.D2T(ref _mo.xydata[2], ref _mo.xydata[3], ref point);
 
                 _measure = new MeasurePolyline(canvas, ref _mo);

@@ -414,8 +414,7 @@ namespace WpfSDK.WardenCanvasDef
         }
         private ShieldItem ItemBase_CreateShield(ref xxxshield shield, int pointCount)
         {
-            ShieldItem item = new ShieldItem(this, ref shield, pointCount);
-            return item;
+            return new ShieldItem(this, ref shield, pointCount);
         }
 
         internal void ItemBase_AddShield(ShieldItem si)
