@@ -222,7 +222,7 @@ namespace IRToolPro.TempCanvasDef
             // Palette
             RectPalette.X = dataWidth + Const_PaletteX2;
             RectPalette.Width = Const_PaletteWidth;
-            RectPalette.Y = 30;
+            RectPalette.Y = Const_PaletteY1;
             RectPalette.Height = Math.Max(0, dataHeight - 60);
         }
 

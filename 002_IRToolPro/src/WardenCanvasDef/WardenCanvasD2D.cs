@@ -91,8 +91,8 @@ namespace IRToolPro.WardenCanvasDef
 
             irRectImage.X = 0;
             irRectImage.Y = 0;
-            irRectImage.Width = 640;
-            irRectImage.Height = 480;
+            irRectImage.Width = ConstImageWidth;
+            irRectImage.Height = ConstImageHeight;
 
             // Max reading box sits in the 80-pixel gap at the top right of the IR image. The min
             // box mirrors it at the bottom, with its Y at 455.
@@ -103,15 +103,15 @@ namespace IRToolPro.WardenCanvasDef
     
             irRectMin.X = irRectMax.X;
             irRectMin.Width = irRectMax.Width;
-            irRectMin.Y = 480 - irRectMax.Height;
+            irRectMin.Y = ConstImageHeight - irRectMax.Height;
             irRectMin.Height = irRectMax.Height;
 
             irRectPalette.Width = 24;
             // Palette bar is centred in the gap: 640 + (40 - 12) = 668. With Y at 30 its height is
             // 480 - 60 = 420.
-            irRectPalette.X = 640 +(80 / 2 - irRectPalette.Width / 2);
+            irRectPalette.X = ConstImageWidth +(ConstDeltaX / 2 - irRectPalette.Width / 2);
             irRectPalette.Y = 30;
-            irRectPalette.Height = 480 - 2 * irRectPalette.Y;
+            irRectPalette.Height = ConstImageHeight - 2 * irRectPalette.Y;
 
             visRect.X = ConstVis_X0;
             visRect.Y = ConstVis_Y0;
@@ -1037,12 +1037,12 @@ namespace IRToolPro.WardenCanvasDef
             }
 
             // LMO区域，轨迹点.
-            var mr0Array = _structMTR.LMRArray;
+            var lmrArray = _structMTR.LMRArray;
             for (int i = 0; i < _lmoCount; i++)
             {
                 DrawLMO(dc,
                         ref _structMT.LMOArray[i],
-                        ref mr0Array[i],
+                        ref lmrArray[i],
                         _pgArray[i],
                         ref _textPosArray[i]);
             }
@@ -1060,12 +1060,12 @@ namespace IRToolPro.WardenCanvasDef
             }
 
             // LMO区域，轨迹点.
-            mr0Array = _structMTR.LMRArray;
+            lmrArray = _structMTR.LMRArray;
             for (int i = 0; i < _lmoCount; i++)
             {
                 DrawLMO(dc,
                         ref _structMT.LMOArray[i],
-                        ref mr0Array[i],
+                        ref lmrArray[i],
                         _pgArray[i],
                         ref _textPosArray[i]);
             }
