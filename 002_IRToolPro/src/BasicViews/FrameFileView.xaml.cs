@@ -258,13 +258,13 @@ namespace IRToolPro.BasicViews
         /// <summary>导出TEXT文件</summary>
         private void btnExportText_Click(object sender, RoutedEventArgs e)
         {
-            string fileexName = _tfi.FilenameShort + ".txt";
-            fileexName = DialogHelper.SaveFileDialog(fileexName, ".txt", "text(*.txt)|*.txt");
-            if (fileexName == null)
+            string exportFilename = _tfi.FilenameShort + ".txt";
+            exportFilename = DialogHelper.SaveFileDialog(exportFilename, ".txt", "text(*.txt)|*.txt");
+            if (exportFilename == null)
             {
                 return;
             }
-            QuarerenSDK.Quareren_ExportText(_structDataFrame.Head, _structDataFrame.Temp, fileexName);
+            QuarerenSDK.Quareren_ExportText(_structDataFrame.Head, _structDataFrame.Temp, exportFilename);
         }
         /// <summary>转换一帧文件，并保存到指定文件</summary>
         private int SaveFile(string filename)

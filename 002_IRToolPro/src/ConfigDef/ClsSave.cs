@@ -68,7 +68,7 @@ namespace IRToolPro.ConfigDef
                 // Accepts 10 to 100.
                 if (value != _bin.DisplayFpsMax && value >= 10 && value <= 100)
                 {
-                    _bin.DisplayFpsMax = (uint)value;
+                    _bin.DisplayFpsMax = value;
                     OnPropertyChanged("DisplayFpsMax");
                 }
             }

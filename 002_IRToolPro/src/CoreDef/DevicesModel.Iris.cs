@@ -147,11 +147,11 @@ namespace IRToolPro.CoreDef
         int _streamSleepCount;
         int _streamFrameCount;
         int _streamFrameIndex;
-        int _streamFrameIndex2;
+        int _seekFrameIndex;
         System.Threading.Thread _thdPlay;
 
         WpfSDK.SDKDef.DataFrame _dataFrame;
-        WpfSDK.SDKDef.DataFrame _dataFrame2;
+        WpfSDK.SDKDef.DataFrame _dataFrameCopy;
         WpfSDK.SDKDef.DataFrameHeader _dataFrameHead;
 
         public QuarerenStream()
@@ -193,7 +193,7 @@ namespace IRToolPro.CoreDef
             // Both indices restart at zero on every StartPlay, so a new play always begins at the
             // first frame unless SetCur is called afterwards.
             _streamFrameIndex = 0;
-            _streamFrameIndex2 = 0;
+            _seekFrameIndex = 0;
             int i;
             while (_flags.HasFlag(QuarerenStreamFlags.Playing))
             {
@@ -203,7 +203,7 @@ namespace IRToolPro.CoreDef
                     {
                         // The seek target is taken in and the flag cleared before reading, so a
                         // later SetCur during the read is kept for the next pass.
-                        _streamFrameIndex = _streamFrameIndex2;
+                        _streamFrameIndex = _seekFrameIndex;
                         lock (_flagsLock)
                         {
                             _flags &= ~QuarerenStreamFlags.SeekStream;
@@ -218,8 +218,8 @@ namespace IRToolPro.CoreDef
                     {
                         // The callback gets a copy, so a handler that changes the frame through
                         // its ref does not alter the struct passed to the next read.
-                        _dataFrame2 = _dataFrame;
-                        FrameRecved.Invoke(_streamFrameIndex, ref _dataFrame2);
+                        _dataFrameCopy = _dataFrame;
+                        FrameRecved.Invoke(_streamFrameIndex, ref _dataFrameCopy);
                     }
                     // Wraps to zero after the last frame, so playback loops. If _streamFrameCount
                     // is zero this throws DivideByZeroException.
@@ -384,7 +384,7 @@ namespace IRToolPro.CoreDef
             {
                 return;
             }
-            _streamFrameIndex2 = frameIndex;
+            _seekFrameIndex = frameIndex;
             lock (_flagsLock)
             {
                 _flags |= QuarerenStreamFlags.SeekStream;

@@ -269,8 +269,7 @@ namespace IRToolPro.Views
             IsEnabled = false;
             Task.Factory.StartNew(new Func<int>(() =>
             {
-                var result = _device.SendControlX(ref _ctlx);
-                return result;
+                return _device.SendControlX(ref _ctlx);
             })).ContinueWith(new Action<Task<int>>(x =>
             {
                 if (x.Result == 0)
@@ -292,8 +291,7 @@ namespace IRToolPro.Views
             IsEnabled = false;
             Task.Factory.StartNew(new Func<int>(() =>
             {
-                var result = _device.SendControlX(ref _ctlx);
-                return result;
+                return _device.SendControlX(ref _ctlx);
             })).ContinueWith(new Action<Task<int>>(x =>
             {
                 IsEnabled = true;
@@ -309,8 +307,7 @@ namespace IRToolPro.Views
             IsEnabled = false;
             Task.Factory.StartNew(new Func<int>(() =>
             {
-                var result = _device.SendControlX(ref _ctlx);
-                return result;
+                return _device.SendControlX(ref _ctlx);
             })).ContinueWith(new Action<Task<int>>(x =>
             {
                 IsEnabled = true;

@@ -237,15 +237,15 @@ namespace IRToolPro.Views
 
         private void pageControl_PreviewPageChange(object sender, PageChangedEventArgs args)
         {
-            var fileIes = pageControl.ItemsSource as System.Collections.ObjectModel.ObservableCollection<object>;
-            var fis = fileIes.ToList();
+            var fileItems = pageControl.ItemsSource as System.Collections.ObjectModel.ObservableCollection<object>;
+            var fis = fileItems.ToList();
             var count=fis.Count;
         }
 
         private void pageControl_PageChanged(object sender, PageChangedEventArgs args)
         {
-            var fileIes = pageControl.ItemsSource as System.Collections.ObjectModel.ObservableCollection<object>;
-            var fis = fileIes.ToList();
+            var fileItems = pageControl.ItemsSource as System.Collections.ObjectModel.ObservableCollection<object>;
+            var fis = fileItems.ToList();
             var count=fis.Count;
         }
 
@@ -330,8 +330,7 @@ namespace IRToolPro.Views
 
         public int GetTotalCount()
         {
-            var len = _fis.Length;
-            return len;
+            return _fis.Length;
         }
 
         /// <summary>

@@ -146,8 +146,7 @@ namespace IRToolPro.Views
                 // While playing, the Play button toggles pause (1) and resume (0) instead of
                 // starting again.
                 _isPaused = !_isPaused;
-                int value = _isPaused ? 1 : 0;
-                _camera.PausePreview(value);
+                _camera.PausePreview(_isPaused ? 1 : 0);
                 btnPlay.IsChecked = _isPlaying && !_isPaused;
                 return;
             }
@@ -362,8 +361,7 @@ namespace IRToolPro.Views
             {
                 // Uploads the first 2872 bytes of the buffer. The canvas reloads the local
                 // template whether or not the upload succeeded.
-                int x = QuarerenSDK.Quareren_UploadMem(_camera.UserHandle, (int)xxxcameramem.measure, _mtPtr, 2872);
-                return x;
+                return QuarerenSDK.Quareren_UploadMem(_camera.UserHandle, (int)xxxcameramem.measure, _mtPtr, 2872);
             })).ContinueWith((x) =>
             {
                 tempCanvas.Measure_LoadTemplate(ref _mtStruct);

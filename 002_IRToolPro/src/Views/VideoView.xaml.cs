@@ -201,10 +201,10 @@ namespace IRToolPro.Views
 
 		private void btnSaveJpg_Click(object sender, RoutedEventArgs e)
 		{
-			DateTime dt4 = DateTime.Now;
+			DateTime now = DateTime.Now;
 			// The name has one-second resolution, so two snapshots in the same second share a
 			// filename.
-			string filename = $"{AppStatic.DataManual}\\{dt4:yyyyMMdd_HHmmss}.jpg";
+			string filename = $"{AppStatic.DataManual}\\{now:yyyyMMdd_HHmmss}.jpg";
 			Task.Factory.StartNew(() => _camera.BeginSave(filename, 4)).ContinueWith(delegate (Task<int> x)
 			{
 				txtEcho.Text = $"{LanguageManager.GetValue("SaveJpg")}, {filename}, {x.Result}";
@@ -221,8 +221,8 @@ namespace IRToolPro.Views
 				txtEcho.Text = $"{LanguageManager.GetValue("SaveMp4End")}, {_savingMp4Filename}";
 				return;
 			}
-			DateTime dt4 = DateTime.Now;
-			_savingMp4Filename = $"{AppStatic.DataManual}\\{dt4:yyyyMMdd_HHmmss}.mp4";
+			DateTime now = DateTime.Now;
+			_savingMp4Filename = $"{AppStatic.DataManual}\\{now:yyyyMMdd_HHmmss}.mp4";
 			// Save type 3 is used for MP4 and 4 for JPG; the flag is set only when BeginSave
 			// returns 0, yet the error code is shown either way.
 			int iErr = _camera.BeginSave(_savingMp4Filename, 3);
@@ -244,9 +244,9 @@ namespace IRToolPro.Views
 				txtEcho.Text = $"{LanguageManager.GetValue("SaveTxtEnd")}, {_savingTxtFilename}";
 				return;
 			}
-			DateTime dt4 = DateTime.Now;
-			_savingTxtFilename = $"{AppStatic.DataManual}\\{dt4:yyyyMMdd_HHmmss}.csv";
-			int iErr = videoCanvas.ChartBeginSave(ref dt4, _savingTxtFilename);
+			DateTime now = DateTime.Now;
+			_savingTxtFilename = $"{AppStatic.DataManual}\\{now:yyyyMMdd_HHmmss}.csv";
+			int iErr = videoCanvas.ChartBeginSave(ref now, _savingTxtFilename);
 			if (iErr == 0)
 			{
 				btnSaveTxt.IsChecked = true;
@@ -368,18 +368,18 @@ namespace IRToolPro.Views
 
 		private void _funcFrameRecved_UI(int errorCode, SDKDef.DataFrame dataFrame)
 		{
-			DateTime dt4 = DateTime.Now;
+			DateTime now = DateTime.Now;
 			if (errorCode == 0)
 			{
-				_funcFrameRecved_UI(ref dt4, ref dataFrame);
+				_funcFrameRecved_UI(ref now, ref dataFrame);
 			}
 			else if (errorCode == -17)
 			{
-				txtEcho.Text = $"{dt4:yyyy-MM-dd HH:mm:ss}, {LanguageManager.GetValue("AutoReconnectBegin")}";
+				txtEcho.Text = $"{now:yyyy-MM-dd HH:mm:ss}, {LanguageManager.GetValue("AutoReconnectBegin")}";
 			}
 			else if (errorCode == -18)
 			{
-				txtEcho.Text += $"\n{dt4:yyyy-MM-dd HH:mm:ss}, {LanguageManager.GetValue("AutoReconnectEnd")}";
+				txtEcho.Text += $"\n{now:yyyy-MM-dd HH:mm:ss}, {LanguageManager.GetValue("AutoReconnectEnd")}";
 			}
 		}
 

@@ -568,8 +568,7 @@ namespace IRToolPro.Views
             txtEcho.Text = LanguageManager.GetValue("Alarm") + String.Format(", {0}, {1}", filename, r);
             // 保存 visible
             filename = String.Format("{0}\\{1:yyyyMMdd_HHmmss}V.jpg", WpfSDK.AppStatic.DataAlarm, dt);
-            r = wardenCanvas.SaveVIS(filename);
-            return r;
+            return wardenCanvas.SaveVIS(filename);
         }
 
         private int DownloadMeasureTemplate()
