@@ -75,14 +75,7 @@ namespace BatchTool.ViewDef
                     Thread.Sleep(500);
                     CameraUtil.StoreFactory(i);
                 }
-            }).ContinueWith(x =>
-            {
-                if (x.IsFaulted)
-                {
-                    MessageBox.Show(x.Exception.GetBaseException().Message);
-                }
-                grid.IsEnabled = true;
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(EndBatch, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void btnUploadBin_Click(object sender, RoutedEventArgs e)
@@ -111,14 +104,7 @@ namespace BatchTool.ViewDef
                 {
                     CameraUtil.UploadFile_Bin(i, fn);
                 }
-            }).ContinueWith(x =>
-            {
-                if (x.IsFaulted)
-                {
-                    MessageBox.Show(x.Exception.GetBaseException().Message);
-                }
-                grid.IsEnabled = true;
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(EndBatch, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -149,14 +135,7 @@ namespace BatchTool.ViewDef
                 {
                     CameraUtil.UploadFile_XXX(i, dir, ft);
                 }
-            }).ContinueWith(x =>
-            {
-                if (x.IsFaulted)
-                {
-                    MessageBox.Show(x.Exception.GetBaseException().Message);
-                }
-                grid.IsEnabled = true;
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+            }).ContinueWith(EndBatch, TaskScheduler.FromCurrentSynchronizationContext());
 
         }
 
@@ -211,6 +190,19 @@ namespace BatchTool.ViewDef
             {
                 CameraUtil.RestoreFactory(i);
             }
+        }
+
+        /// <summary>
+        /// Runs on the UI thread after a batch: a fault that stopped the batch is shown, and the
+        /// grid is enabled again either way.
+        /// </summary>
+        private void EndBatch(Task batch)
+        {
+            if (batch.IsFaulted)
+            {
+                MessageBox.Show(batch.Exception.GetBaseException().Message);
+            }
+            grid.IsEnabled = true;
         }
 
         private void HackView()
