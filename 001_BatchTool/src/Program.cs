@@ -45,14 +45,13 @@ namespace BatchTool
 		private static void Guard()
 		{
 			System.Diagnostics.Process[] allProcesses = System.Diagnostics.Process.GetProcesses();
-			var currentName = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
-			var list = allProcesses.Where(x => x.ProcessName == currentName && x.MainWindowTitle.StartsWith($"{Loc.AppName}")).ToArray();
-			var currentId = System.Diagnostics.Process.GetCurrentProcess().Id;
+			var current = System.Diagnostics.Process.GetCurrentProcess();
+			var list = allProcesses.Where(x => x.ProcessName == current.ProcessName && x.MainWindowTitle.StartsWith($"{Loc.AppName}")).ToArray();
 			var count = 0;
 			for (var i = 0; i < list.Length; i++)
 			{
 				var process = list[i];
-				if (process.Id != currentId)
+				if (process.Id != current.Id)
 				{
 					try
 					{
