@@ -66,9 +66,9 @@ namespace IRToolPro.BasicViews {
 			if (__instance==null) {
 				return;
 			}
-			__instance._stream.Dispose();
 			__instance._forceClose=true;
 			__instance.Close();
+			__instance._stream.Dispose();
 			__instance=null;
 		}
 
