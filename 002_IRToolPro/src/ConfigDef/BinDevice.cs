@@ -519,6 +519,7 @@ namespace IRToolPro.ConfigDef
         public ClsHead()
         {
             this._bin.Reset();
+            InitColors();
         }
         /// <summary>
         /// Copies the fields one by one and skips the setters, so loaded values are not
