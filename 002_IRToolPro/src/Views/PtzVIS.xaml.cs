@@ -168,8 +168,8 @@ namespace IRToolPro.Views
         {
             var button = e.OriginalSource as System.Windows.Controls.Primitives.ToggleButton;
             var tag = button.Tag as string;
-            // FanPower and HeaterPower fall through to this default, so those tags would send
-            // SwitchLightPowerOff. Any other tag returns without sending.
+            // ePtzAction has no fan or heater command, so FanPower, HeaterPower and any other tag
+            // return without sending.
             ePtzAction action = ePtzAction.SwitchLightPowerOff;
             // IsChecked is nullable. An indeterminate state counts as off.
             var IsChecked = button.IsChecked.HasValue && button.IsChecked.Value;
@@ -183,7 +183,7 @@ namespace IRToolPro.Views
                     break;
                 case "FanPower":
                 case "HeaterPower":
-                    break;
+                    return;
                 default:
                     return;
             }
