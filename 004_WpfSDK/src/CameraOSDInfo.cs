@@ -170,16 +170,21 @@ namespace WpfSDK
             }
         }
 
-        public CameraOSDInfo() { }
+        /// <summary>
+        /// A default Color has alpha 0, while the packed 0 in _bin.color is opaque black, so alpha
+        /// is set to 255 to make the cache match.
+        /// </summary>
+        public CameraOSDInfo() { _color.A = 255; }
 
         /// <summary>
-        /// Takes an initial record and decodes its name buffer into the cached string. This
+        /// Takes an initial record and decodes its name buffer and color into the caches. This
         /// constructor raises no change events.
         /// </summary>
         public CameraOSDInfo(ref SDKDef.CameraOSDInfo bin)
         {
             _bin = bin;
             _loc_name = QuarerenUtil.bs2str_utf8(bin.loc_name);
+            _color = QuarerenUtil.int2color(bin.color);
         }
 
         /// <summary>
