@@ -226,6 +226,15 @@ namespace IRToolPro.TempCanvasDef
             RectPalette.Height = Math.Max(0, dataHeight - 60);
         }
 
+        /// <summary>
+        /// The canvas that owns this state has no close of its own, so the block is freed when
+        /// the collector finalizes it.
+        /// </summary>
+        ~TempCanvasD2D()
+        {
+            Dispose();
+        }
+
         public void Dispose()
         {
             // A second Dispose finds IntPtr.Zero and does nothing, so the block is freed only

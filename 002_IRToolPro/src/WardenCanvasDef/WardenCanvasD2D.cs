@@ -123,6 +123,15 @@ namespace IRToolPro.WardenCanvasDef
             _visTransform = new TransformGroup();
         }
 
+        /// <summary>
+        /// The canvas that owns this state has no close of its own, so the block is freed when
+        /// the collector finalizes it.
+        /// </summary>
+        ~WardenCanvasD2D()
+        {
+            Dispose();
+        }
+
         //释放
         public void Dispose()
         {

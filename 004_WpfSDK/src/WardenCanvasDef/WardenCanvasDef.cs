@@ -777,6 +777,15 @@ namespace WpfSDK.WardenCanvasDef
 
         }
 
+        /// <summary>
+        /// The canvas that owns this state has no close of its own, so the block is freed when
+        /// the collector finalizes it.
+        /// </summary>
+        ~WardenCanvasD2D()
+        {
+            Dispose();
+        }
+
         public void Dispose()
         {
             // Only one free ever happens. savePtc points into the same block and is not freed
