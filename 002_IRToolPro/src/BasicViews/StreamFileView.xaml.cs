@@ -59,7 +59,7 @@ namespace IRToolPro.BasicViews {
 		}
 
 		/// <summary>
-		/// Disposes the stream and really closes the window; the instance is cleared so the next
+		/// Really closes the window, then disposes the stream; the instance is cleared so the next
 		/// Instance call builds a fresh one.
 		/// </summary>
 		public static void ForceClose() {
